@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace ZenbeRix
+{
+	public class XDSFlexPropertyTypeDateMenu : XDSFlexPropertyTypeBase
+	{
+		public Dictionary<string, string>	m_dictLableValue;
+		public RichTextBox					m_labelRT;
+		public ComboBox						m_comboBox;
+		public ToolTip						m_toolTip;
+
+		public XDSFlexPropertyTypeDateMenu(string strPropertyClass)
+		{
+			m_strPropertyClass = strPropertyClass;
+			m_bMulti = false;
+			m_bMenu = true;
+			m_dictLableValue = new Dictionary<string, string>();
+			m_labelRT = null;
+			m_comboBox = null;
+			m_toolTip = null;
+		}
+
+		public bool FromXML(XmlNode property_node)
+		{
+			bool					bReturn;
+
+			bReturn = BasePropertiesFromXML(property_node);
+			if(bReturn == true)
+			{
+				m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+				if(m_dictLableValue.Count > 0)
+				{
+					bReturn = true;
+				}
+			}
+			return bReturn;
+		}
+
+		public bool XMLFromControls(ref string strXML, ref string strError)
+		{
+			bool		bReturn = true;
+
+			strXML = "";
+			if(m_comboBox.SelectedItem != null)
+			{
+				string		strLabel = m_comboBox.SelectedItem.ToString();
+				string		strValue;
+				if(m_dictLableValue.TryGetValue(strLabel, out strValue) == true)
+				{
+					strXML = String.Format("<{0}>{1}</{0}>", m_strName, strValue);
+				}
+			}
+			else if(m_bRequired)
+			{
+				strError = String.Format("Setting the value of property named '{0}' is required.", m_strLabel);
+				bReturn = false;
+			}
+			return bReturn;
+		}
+
+		public void CreateControls(ref Panel panel, ref int iY)
+		{
+			m_labelRT = new RichTextBox();
+			m_comboBox = new ComboBox();
+			panel.Controls.Add(m_labelRT);
+			panel.Controls.Add(m_comboBox);
+
+			m_labelRT.BackColor = SystemColors.Control;
+			m_labelRT.BorderStyle = BorderStyle.None;
+			m_labelRT.DetectUrls = false;
+			m_labelRT.Enabled = false;
+			m_labelRT.Location = new Point(m_iLabelX, iY);
+			m_labelRT.Multiline = false;
+			m_labelRT.Name = "label1";
+			m_labelRT.ReadOnly = true;
+			m_labelRT.ScrollBars = RichTextBoxScrollBars.None;
+			m_labelRT.Size = new Size(m_iControlX - m_iLabelX - 6, 26);
+			m_labelRT.TabIndex = 0;
+			if(m_bRequired)
+			{
+				Font		fontDefault;
+				fontDefault = Control.DefaultFont;
+				m_labelRT.Font = new Font(fontDefault, FontStyle.Bold);
+			}
+			m_labelRT.SelectionColor = Color.Black;
+			m_labelRT.AppendText(m_strLabel);
+			if(m_bRequired)
+			{
+				m_labelRT.SelectionColor = Color.Red;
+				m_labelRT.AppendText(" *");
+			}
+
+			m_comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+			m_comboBox.FormattingEnabled = true;
+			m_comboBox.Location = new Point(m_iControlX, iY);
+			m_comboBox.Name = "comboBox1";
+			m_comboBox.Size = new Size(256, 28);
+			m_comboBox.TabIndex = 1;
+			foreach(KeyValuePair<string, string> ValuePair in m_dictLableValue)
+			{
+				m_comboBox.Items.Add(ValuePair.Key);
+			}
+
+			iY += 28;
+            iY += m_iLongMargin;
+			SetDefault();
+
+			m_toolTip = new ToolTip();
+			m_toolTip.AutoPopDelay = 5000;
+			m_toolTip.InitialDelay = 1000;
+			m_toolTip.ReshowDelay = 500;
+			m_toolTip.ShowAlways = true;
+			string		strToolTip = String.Format("Type: Date Menu");
+			m_toolTip.SetToolTip(m_comboBox, strToolTip);
+		}
+
+		public void SetDefault()
+		{
+			if(m_strDefault != null && m_strDefault.Length > 0)
+			{
+				foreach(KeyValuePair<string, string> ValuePair in m_dictLableValue)
+				{
+					if(ValuePair.Value == m_strDefault)
+					{
+						m_comboBox.SelectedIndex = m_comboBox.Items.IndexOf(ValuePair.Key);
+						break;
+					}
+				}
+			}
+		}
+
+		public void DeleteControls(ref Panel panel)
+		{
+			panel.Controls.Remove(m_labelRT);
+			panel.Controls.Remove(m_comboBox);
+			m_labelRT.Dispose();
+			m_labelRT = null;
+			m_comboBox.Dispose();
+			m_comboBox = null;
+			m_toolTip.Dispose();
+			m_toolTip = null;
+		}
+	}
+}

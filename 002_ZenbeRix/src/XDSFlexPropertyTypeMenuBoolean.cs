@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace ZenbeRix
+{
+    public class XDSFlexPropertyTypeMenuBoolean : XDSFlexPropertyTypeBase            // This is the class for Boolean Menu Properties
+	{
+		public string				m_strLabelTrue;
+		public string				m_strLabelFalse;
+		public bool					m_bValue;
+		public RichTextBox			m_labelRT;
+		public ComboBox				m_comboBox;
+		public ToolTip				m_toolTip;
+
+		public XDSFlexPropertyTypeMenuBoolean(string strPropertyClass)
+		{
+			m_strPropertyClass = strPropertyClass;
+			m_labelRT = null;
+			m_comboBox = null;
+			m_toolTip = null;
+			m_strLabelTrue = null;
+			m_strLabelFalse = null;
+			m_bMulti = false;
+			m_bMenu = true;
+			m_bValue = false;
+		}
+
+		public bool FromXML(XmlNode property_node)
+		{
+			bool					bReturn;
+
+			bReturn = BasePropertiesFromXML(property_node);
+			if(bReturn == true)
+			{
+				try
+				{
+					foreach(XmlNode n in property_node.SelectNodes("./type/menuItems/item"))
+					{
+						XmlNode		value_node = n.SelectSingleNode("./value");
+						if(value_node != null)
+						{
+							XmlNode		label_node = n.SelectSingleNode("./label");
+							if(label_node != null)
+							{
+																if(value_node.InnerText == "false")
+								{
+									m_strLabelFalse = label_node.InnerText;
+								}
+								else if(value_node.InnerText == "true")
+								{
+									m_strLabelTrue = label_node.InnerText;
+								}
+							}
+						}
+					}
+					if(m_strLabelFalse != null && m_strLabelFalse.Length > 0 && m_strLabelTrue != null && m_strLabelTrue.Length > 0)
+					{
+						bReturn = true;
+					}
+				}
+				catch(Exception)
+				{
+				}
+			}
+			return bReturn;
+		}
+
+		public bool XMLFromControls(ref string strXML, ref string strError)
+		{
+			bool		bReturn = true;
+
+			strXML = "";
+			if(m_comboBox.SelectedItem != null)
+			{
+				if(m_comboBox.SelectedItem.ToString() == m_strLabelTrue)
+				{
+					strXML = String.Format("<{0}>true</{0}>", m_strName);
+				}
+				else
+				{
+					strXML = String.Format("<{0}>false</{0}>", m_strName);
+				}
+			}
+			else if(m_bRequired)
+			{
+				strError = String.Format("Setting the value of property named '{0}' is required.", m_strLabel);
+				bReturn = false;
+			}
+			return bReturn;
+		}
+
+		public void CreateControls(ref Panel panel, ref int iY)
+		{
+			m_labelRT = new RichTextBox();
+			m_comboBox = new ComboBox();
+			panel.Controls.Add(m_labelRT);
+			panel.Controls.Add(m_comboBox);
+
+			m_labelRT.BackColor = SystemColors.Control;
+			m_labelRT.BorderStyle = BorderStyle.None;
+			m_labelRT.DetectUrls = false;
+			m_labelRT.Enabled = false;
+			m_labelRT.Location = new Point(m_iLabelX, iY);
+			m_labelRT.Multiline = false;
+			m_labelRT.Name = "label1";
+			m_labelRT.ReadOnly = true;
+			m_labelRT.ScrollBars = RichTextBoxScrollBars.None;
+			m_labelRT.Size = new Size(m_iControlX - m_iLabelX - 6, 26);
+			m_labelRT.TabIndex = 0;
+			if(m_bRequired)
+			{
+				Font		fontDefault;
+				fontDefault = Control.DefaultFont;
+				m_labelRT.Font = new Font(fontDefault, FontStyle.Bold);
+			}
+			m_labelRT.SelectionColor = Color.Black;
+			m_labelRT.AppendText(m_strLabel);
+			if(m_bRequired)
+			{
+				m_labelRT.SelectionColor = Color.Red;
+				m_labelRT.AppendText(" *");
+			}
+
+			m_comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+			m_comboBox.FormattingEnabled = true;
+			m_comboBox.Location = new Point(m_iControlX, iY);
+			m_comboBox.Name = "comboBox1";
+			m_comboBox.Size = new Size(256, 28);
+			m_comboBox.TabIndex = 1;
+			m_comboBox.Items.Add(m_strLabelFalse);
+			m_comboBox.Items.Add(m_strLabelTrue);
+
+			iY += 28;
+            iY += m_iLongMargin;
+			SetDefault();
+
+			m_toolTip = new ToolTip();
+			m_toolTip.AutoPopDelay = 5000;
+			m_toolTip.InitialDelay = 1000;
+			m_toolTip.ReshowDelay = 500;
+			m_toolTip.ShowAlways = true;
+			string		strToolTip = String.Format("Type: Boolean Menu");
+			m_toolTip.SetToolTip(m_comboBox, strToolTip);
+		}
+
+		public void SetDefault()
+		{
+			if(m_strDefault != null && m_strDefault.Length > 0)
+			{
+				if(m_strDefault == "false")
+				{
+					m_comboBox.SelectedItem = m_strLabelFalse;
+				}
+				else if(m_strDefault == "true")
+				{
+					m_comboBox.SelectedItem = m_strLabelTrue;
+				}
+			}
+		}
+
+		public void DeleteControls(ref Panel panel)
+		{
+			panel.Controls.Remove(m_labelRT);
+			panel.Controls.Remove(m_comboBox);
+			m_labelRT.Dispose();
+			m_labelRT = null;
+			m_comboBox.Dispose();
+			m_comboBox = null;
+			m_toolTip.Dispose();
+			m_toolTip = null;
+		}
+	}
+}
