@@ -737,11 +737,11 @@ namespace ZenbeRix
 
             // Assumes target is in the same path as this DLL
             string s = m[0].FullyQualifiedName;
-            int i = s.LastIndexOf('\\');
+            int i = s.LastIndexOf(Path.DirectorySeparatorChar);
             string path = s.Remove(i + 1, s.Length - i - 1);
             if (!System.IO.File.Exists(path + "LinkLogViewer.exe"))
             {
-                i = s.LastIndexOf('\\', i - 1);
+                i = s.LastIndexOf(Path.DirectorySeparatorChar, i - 1);
                 path = s.Remove(i + 1, s.Length - i - 1);
             }
             try
@@ -780,7 +780,7 @@ namespace ZenbeRix
                 StringCollection tmp = new StringCollection();
                 foreach (String lx in this.logDirs)
                 {
-                    string logFolder = lx.Substring(lx.LastIndexOf("\\") + 1);
+                    string logFolder = lx.Substring(lx.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
                     try
                     {
@@ -824,7 +824,7 @@ namespace ZenbeRix
             }
 
             if (which >= 0 && which < this.logDirs.Length)
-                return this.logDirs[which].Substring(this.logDirs[which].LastIndexOf("\\") + 1);
+                return this.logDirs[which].Substring(this.logDirs[which].LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
             this.SetLastErrorString("Index out of range.");
             return null;
@@ -914,7 +914,7 @@ namespace ZenbeRix
             if (which >= 0 && which < this.logFiles.Length)
             {
                 string s = this.logFiles[which];
-                string g = s.Substring(s.LastIndexOf("\\") + 1);
+                string g = s.Substring(s.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 return g.Remove(g.LastIndexOf("."));
             }
 
