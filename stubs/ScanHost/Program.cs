@@ -1,7 +1,9 @@
 // STAND-IN for the scanning host, which can't be had here. It does the host's part only:
-// it calls ZenbeRix through IOT4XDSFlexHelperInterface for failed jobs, and reads the
-// job logs through VizLogger as the host's log viewer does.
+// it writes the link profile that the agent reads, calls ZenbeRix through
+// IOT4XDSFlexHelperInterface for failed jobs, and reads the job logs through VizLogger as
+// the host's log viewer does.
 using System;
+using Microsoft.Win32;
 using ZenbeRix;
 
 namespace ScanHost
@@ -10,6 +12,21 @@ namespace ScanHost
 	{
 		static int Main(string[] args)
 		{
+			if (args.Length == 10 && args[0] == "profile")
+			{
+				CryptoProvider crypto = new CryptoProvider();
+				string[] names = { "XDSFlex_ServerURL", "XDSFlex_Account", "XDSFlex_Password", "XDSFlex_TargetFolder", "XDSFlex_TargetHandle", "XDSFlex_UserHandle" };
+				using (RegistryKey profile = Registry.CurrentUser.CreateSubKey(args[1]))
+				{
+					for (int i = 0; i < names.Length; i++)
+					{
+						profile.SetValue(names[i], crypto.Encrypt(args[i + 2]));
+					}
+					profile.SetValue("XDSFlex_SetMetadata", int.Parse(args[8]), RegistryValueKind.DWord);
+					profile.SetValue("XDSFlex_UseTimeStamp", int.Parse(args[9]), RegistryValueKind.DWord);
+				}
+				return 0;
+			}
 			if (args.Length == 3 && args[0] == "helper")
 			{
 				IOT4XDSFlexHelperInterface helper = new CZenbeRix();
@@ -35,7 +52,8 @@ namespace ScanHost
 			{
 				return new VizLogger().LaunchRetry(args[1], int.Parse(args[2])) ? 0 : 1;
 			}
-			Console.Error.WriteLine("Usage: ScanHost helper <profile> <appName>");
+			Console.Error.WriteLine("Usage: ScanHost profile <key> <serverURL> <account> <password> <targetFolder> <targetHandle> <userHandle> <setMetadata 0|1> <useTimeStamp 0|1>");
+			Console.Error.WriteLine("       ScanHost helper <profile> <appName>");
 			Console.Error.WriteLine("       ScanHost logs [<appName>]");
 			Console.Error.WriteLine("       ScanHost retry <appName> <n>");
 			return 2;
