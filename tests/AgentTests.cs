@@ -53,13 +53,13 @@ public class AgentTests : IDisposable
 			setMetadata.ToString(), useTimeStamp.ToString()));
 	}
 
-	string WriteJob(string firstLine, int nFiles)
+	string WriteJob(string firstLine, int nFiles, string name = "scan_")
 	{
 		string jobFile = Path.Combine(m_scans, "job.job");
 		List<string> lines = new List<string> { firstLine };
 		for (int i = 1; i <= nFiles; i++)
 		{
-			lines.Add(Path.Combine(m_scans, "scan_" + i + ".jpg"));
+			lines.Add(Path.Combine(m_scans, name + i + ".jpg"));
 			File.WriteAllText(lines[i], "page " + i);
 		}
 		File.WriteAllLines(jobFile, lines);
@@ -97,7 +97,7 @@ public class AgentTests : IDisposable
 	public void UploadWithoutMetadataStoresEachFileAndDeletesTheJob()
 	{
 		WriteProfile("s3cret", 0, 0);
-		string jobFile = WriteJob(m_profile, 2);
+		string jobFile = WriteJob(m_profile, 2, "R&D scan_");
 		string app, log;
 		int index;
 		Assert.Equal(0, RunAgent(out app, out index, out log, jobFile));
@@ -107,10 +107,11 @@ public class AgentTests : IDisposable
 		for (int i = 0; i < 2; i++)
 		{
 			Assert.Contains("<classType>com.xerox.xcm.falcon.Document</classType>", requests[i]);
-			Assert.Matches("<title>scan_" + (i + 1) + @"\.jpg</title><summary>[^<]+</summary>", requests[i]);
+			Assert.Matches("<title>R&amp;D scan_" + (i + 1) + @"\.jpg</title><summary>[^<]+</summary>", requests[i]);
 			Assert.Contains("<parent>Collection-12</parent>", requests[i]);
 			Assert.Contains("<owner>User-3</owner>", requests[i]);
-			string stored = Path.Combine(m_store, System.Text.RegularExpressions.Regex.Match(requests[i], "<filename>([^<]+)</filename>").Groups[1].Value);
+			string stored = Path.Combine(m_store, System.Net.WebUtility.HtmlDecode(
+				System.Text.RegularExpressions.Regex.Match(requests[i], "<filename>([^<]+)</filename>").Groups[1].Value));
 			Assert.Equal("page " + (i + 1), File.ReadAllText(stored));
 		}
 		Assert.Empty(Directory.GetFiles(m_scans));

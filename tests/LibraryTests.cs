@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Microsoft.Win32;
 using Xunit;
 using ZenbeRix;
@@ -55,6 +57,24 @@ public class LibraryTests
 
 		// No log viewer stands beside the library: the call fails without throwing.
 		Assert.False(writer.LaunchLogViewer(app));
+
+		// Under a culture with a decimal comma the elapsed seconds stay one field of the summary.
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			string comma = "App " + Guid.NewGuid().ToString("N");
+			string commaID = writer.NewLog(comma, "Agent.exe", NewJobFile("Software\\Profile"));
+			Thread.Sleep(20);
+			writer.CloseLog(commaID, true, 1, "Completed");
+			summary = reader.GetLogSummary(comma, 0);
+			Assert.Equal("Completed", reader.GetSummaryComment(summary));
+			Assert.Equal(0, reader.GetSummaryElapsedSeconds(summary));
+		}
+		finally
+		{
+			Thread.CurrentThread.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
@@ -121,6 +141,7 @@ public class LibraryTests
 			Assert.True(again.GetNotify());
 			Assert.False(again.GetSecure());
 			Assert.False(again.GetStrict());   // never set
+			Assert.Equal("", again.GetPassword());   // never set
 		}
 		finally
 		{

@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -74,6 +77,25 @@ public class XDSFlexPropertyTests
 		{
 			b.PerformClick();
 		}
+	}
+
+	// The panel that holds the property's controls.
+	static Panel ControlsOf(XDSFlexProperty property)
+	{
+		Panel panel = new Panel();
+		int iY = 0;
+		property.CreateControls(ref panel, "", ref iY);
+		return panel;
+	}
+
+	// Creates the property's controls, enters a value in them and gives back the property's XML.
+	static string XmlAfterEntering(XmlNode xml, string entered)
+	{
+		XDSFlexProperty property = XDSFlexProperty.PropertyFromXML("test.Mixin", false, xml);
+		Enter(ControlsOf(property), entered);
+		string strXML = "", strError = "";
+		Assert.True(property.XMLFromControls(ref strXML, ref strError), strError);
+		return strXML;
 	}
 
 	[Fact]
@@ -169,11 +191,68 @@ public class XDSFlexPropertyTests
 		Assert.True(number.XMLFromControls(ref strXML, ref strError));
 		Assert.Equal("<n>7</n>", strXML);
 
-		// a menu of a number kind whose values are not numbers, and a property with no name, are refused
+		// a menu of a number kind whose values are not numbers, a boolean menu without both labels, a min that is
+		// not a number, and a property with no name, are refused
 		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("m", "integer", "", "x=Ex", false)));
+		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("b", "boolean", "", "true=Yes", false)));
+		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false,
+			PropertyXml("n", "long", "", "", false, "<minValue>1.5</minValue><maxValue>10</maxValue>")));
 		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("", "string", "", "", false)));
 		Assert.Equal(XDSFlexProperty.enum_property_type.PropertyTypeNone,
 			XDSFlexProperty.PropertyTypeFromXML(PropertyXml("u", "unknown", "", "", false)));
+	}
+
+	[Fact]
+	public void NumberBoundsAreReadExactlyInAnyCultureAndAWidePrecisionStillBuildsItsControls()
+	{
+		CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			string bounds = "<minValue>0.1</minValue><maxValue>2.5</maxValue>";
+			foreach (string multi in new[] { "", "true" })
+			{
+				XDSFlexProperty number = XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("f", "float", multi, "", false, bounds));
+				NumericUpDown upDown = ControlsOf(number).Controls.OfType<NumericUpDown>().Single();
+				Assert.Equal(0.1m, upDown.Minimum);
+				Assert.Equal(2.5m, upDown.Maximum);
+			}
+			XDSFlexProperty menu = XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("f", "float", "true", "0.5=Half", false, bounds));
+			Assert.Equal(0.1, menu.m_PropertyTypeFloatMultiMenu.m_dblMin);
+			Assert.Equal(2.5, menu.m_PropertyTypeFloatMultiMenu.m_dblMax);
+		}
+		finally
+		{
+			Thread.CurrentThread.CurrentCulture = culture;
+		}
+
+		// a bigDecimal precision of 32 digits goes beyond decimal's range
+		foreach (string multi in new[] { "", "true" })
+		{
+			XmlNode xml = PropertyXml("dec", "bigDecimal", multi, "", false);
+			xml.SelectSingleNode("type/precision").InnerText = "32";
+			Assert.Equal("<dec>12.34</dec>", XmlAfterEntering(xml, "12.34"));
+		}
+	}
+
+	[Fact]
+	public void TypedMarkupIsEscapedAndADatePickedAtTheInitialValueIsKept()
+	{
+		foreach (string multi in new[] { "", "true" })
+		{
+			Assert.Equal("<s>R&amp;D &lt;x&gt;</s>", XmlAfterEntering(PropertyXml("s", "string", multi, "", false), "R&D <x>"));
+		}
+
+		// Choosing the date the picker already holds changes no value: closing the calendar still sets it.
+		foreach (string[] k in new[] { new[] { "date", "date", "yyyy-MM-dd" }, new[] { "dt", "datetime", "yyyy-MM-ddTHH:mm:ss" } })
+		{
+			XDSFlexProperty date = XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml(k[0], k[1], "", "", true));
+			DateTimePicker picker = ControlsOf(date).Controls.OfType<DateTimePicker>().Single();
+			typeof(DateTimePicker).GetMethod("OnCloseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, new object[] { EventArgs.Empty });
+			string strXML = "", strError = "";
+			Assert.True(date.XMLFromControls(ref strXML, ref strError), strError);
+			Assert.Equal(string.Format("<{0}>{1}</{0}>", k[0], picker.Value.ToString(k[2])), strXML);
+		}
 	}
 
 	[Fact]

@@ -562,7 +562,7 @@ namespace CALROFENFlexAgent
                                         theModalDialog.m_strClassType, 
                                         theModalDialog.m_strXMLFromControls, 
                                         m_strTargetHandle, 
-                                        strNewFileName, 
+                                        System.Security.SecurityElement.Escape(strNewFileName), 
                                         m_strUserHandle);
                                 }
                                 else
@@ -608,7 +608,8 @@ namespace CALROFENFlexAgent
                                     "</object>" +
                                     "</objects>" +
                                     "</request>",
-                                    strTheTitle, strTheSummary, m_strTargetHandle, strNewFileName, m_strUserHandle);
+                                    System.Security.SecurityElement.Escape(strTheTitle), strTheSummary, m_strTargetHandle,
+                                    System.Security.SecurityElement.Escape(strNewFileName), m_strUserHandle);
 
                             }
 
@@ -668,7 +669,10 @@ namespace CALROFENFlexAgent
                     CleanUpTempFiles(strJobFile);
                 }
 
-                myLogger.LaunchLogViewer(guidLog);
+                if (myLogger != null)
+                {
+                    myLogger.LaunchLogViewer(guidLog);
+                }
             }
 
             return nProcessReturnCode;

@@ -949,7 +949,7 @@ namespace ZenbeRix
 					if (value_node != null)
 					{
 						XmlNode label_node = item_node.SelectSingleNode("./label");
-						if (label_node != null)
+						if (label_node != null && !MenuLabelsValuesDictionary.ContainsKey(label_node.InnerText))
 						{
 							MenuLabelsValuesDictionary.Add(label_node.InnerText, value_node.InnerText);
 						}

@@ -91,6 +91,7 @@ namespace ZenbeRix
 			m_dateTimePicker.Format = DateTimePickerFormat.Custom;
 			m_dateTimePicker.CustomFormat = " ";
 			m_dateTimePicker.ValueChanged += new System.EventHandler(this.dateTimePicker_ValueChanged);
+			m_dateTimePicker.CloseUp += new System.EventHandler(this.dateTimePicker_ValueChanged);
 
 			iY += 26;
             iY += m_iLongMargin;

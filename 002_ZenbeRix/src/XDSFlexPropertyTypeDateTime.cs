@@ -102,6 +102,7 @@ namespace ZenbeRix
             m_dateTimePicker.Format = DateTimePickerFormat.Custom;
             m_dateTimePicker.CustomFormat = " ";
             m_dateTimePicker.ValueChanged += new System.EventHandler(dateTimePicker_ValueChanged);
+            m_dateTimePicker.CloseUp += new System.EventHandler(dateTimePicker_ValueChanged);
 
             iY = iY + 26;
             iY = iY + m_iLongMargin;

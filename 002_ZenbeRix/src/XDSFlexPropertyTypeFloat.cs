@@ -92,7 +92,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
 
-                        m_dblMin = (float)float.Parse(strMin);
+                        m_dblMin = double.Parse(strMin, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     if (strMax.Length > 0)
                     {
@@ -116,7 +116,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
 
-                        m_dblMax = (float)float.Parse(strMax);
+                        m_dblMax = double.Parse(strMax, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     bRV = true;
                 }
@@ -134,7 +134,7 @@ namespace ZenbeRix
             strXML = "";
             if(m_numericUpDown.Controls[1].Text.Length > 0)
             {
-                string strVal = m_numericUpDown.Controls[1].Text;
+                string strVal = m_numericUpDown.Value.ToString("F" + m_iScale, System.Globalization.CultureInfo.InvariantCulture);
                 strXML = string.Format(
                     "<{0}>{1}</{0}>",
                     m_strName,
@@ -231,11 +231,12 @@ namespace ZenbeRix
         {
             if (m_strDefault != null && m_strDefault.Length > 0)
             {
-                float fVal = 0.0f;
-                // Convert to float
-                if(float.TryParse(m_strDefault, out fVal) == true)
+                double dblVal = 0.0;
+                // Convert to double, within min and max
+                if(double.TryParse(m_strDefault, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dblVal) == true
+                    && dblVal >= m_dblMin && dblVal <= m_dblMax)
                 {
-                    m_numericUpDown.Value = (decimal)fVal;
+                    m_numericUpDown.Value = (decimal)dblVal;
                 }
             }
         }

@@ -101,7 +101,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
 
-                        m_dblMin = (float)float.Parse(strMin);
+                        m_dblMin = double.Parse(strMin, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     if (strMax.Length > 0)
                     {
@@ -125,7 +125,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
 
-                        m_dblMax = (float)float.Parse(strMax);
+                        m_dblMax = double.Parse(strMax, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -102,7 +102,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
 
-                        m_dblMin = (float)float.Parse(strMin);
+                        m_dblMin = double.Parse(strMin, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     if (strMax.Length > 0)
                     {
@@ -126,7 +126,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
 
-                        m_dblMax = (float)float.Parse(strMax);
+                        m_dblMax = double.Parse(strMax, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     bRV = true;
                 }
@@ -177,15 +177,15 @@ namespace ZenbeRix
         {
             if (m_numericUpDown.Controls[1].Text.Length > 0)
             {
-                // Convert to double.
-                double dblOT = (double)m_numericUpDown.Value;
+                // The value as it stands, with a decimal point whatever the culture.
+                decimal decOT = m_numericUpDown.Value;
                 string strValue = "0.";
                 for(int i=0; i< m_iScale; i++)
                 {
                     strValue += "0";
                 }
 
-                m_listBox.Items.Add(dblOT.ToString(strValue));
+                m_listBox.Items.Add(decOT.ToString(strValue, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 
@@ -325,11 +325,12 @@ namespace ZenbeRix
         {
             if (m_strDefault != null && m_strDefault.Length > 0)
             {
-                float fVal = 0.0f;
-                // Convert to float
-                if (float.TryParse(m_strDefault, out fVal) == true)
+                double dblVal = 0.0;
+                // Convert to double, within min and max
+                if (double.TryParse(m_strDefault, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dblVal) == true
+                    && dblVal >= m_dblMin && dblVal <= m_dblMax)
                 {
-                    m_numericUpDown.Value = (decimal)fVal;
+                    m_numericUpDown.Value = (decimal)dblVal;
                 }
             }
         }

@@ -84,7 +84,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
                         // set min value
-                        m_dblMin = float.Parse(strMin);
+                        m_dblMin = double.Parse(strMin, System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (strMax.Length > 0)
@@ -111,7 +111,7 @@ namespace ZenbeRix
                             m_iPrecision = 20 + m_iScale;
                         }
                         // set max value
-                        m_dblMax = float.Parse(strMax);
+                        m_dblMax = double.Parse(strMax, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
                 // Get Menu value and label data

@@ -44,11 +44,11 @@ namespace ZenbeRix
 				{
 					if (strMin.Length > 0)
 					{
-						m_iMin = Int32.Parse(strMin);
+						if (Int32.TryParse(strMin, out m_iMin) == false) return false;
 					}
 					if (strMax.Length > 0)
 					{
-						m_iMax = Int32.Parse(strMax);
+						if (Int32.TryParse(strMax, out m_iMax) == false) return false;
 					}
 					b = true;
 				}
@@ -158,7 +158,7 @@ namespace ZenbeRix
 			if (m_strDefault != null && m_strDefault.Length > 0)
 			{
 				Int32 i = 0;
-				if (Int32.TryParse(m_strDefault, out i) == true)
+				if (Int32.TryParse(m_strDefault, out i) == true && i >= m_iMin && i <= m_iMax)
 				{
 					m_numericUpDown.Value = i;
 				}

@@ -51,11 +51,11 @@ namespace ZenbeRix
 				{
 					if (strMin.Length > 0)
 					{
-						m_iMin = Int32.Parse(strMin);
+						if (Int32.TryParse(strMin, out m_iMin) == false) return false;
 					}
 					if (strMax.Length > 0)
 					{
-						m_iMax = Int32.Parse(strMax);
+						if (Int32.TryParse(strMax, out m_iMax) == false) return false;
 					}
 				}
 				

@@ -50,12 +50,12 @@ namespace ZenbeRix
                 {
                     if (strMin.Length > 0)
                     {
-                        m_lMin = long.Parse(strMin);
+                        if (!long.TryParse(strMin, out m_lMin)) return false;
                     }
 
                     if (strMax.Length > 0)
                     {
-                        m_lMax = long.Parse(strMax);
+                        if (!long.TryParse(strMax, out m_lMax)) return false;
                     }
                 }
                 // Get Menu value and label data

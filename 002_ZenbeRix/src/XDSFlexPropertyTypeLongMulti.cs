@@ -54,12 +54,12 @@ namespace ZenbeRix
                 {
                     if (strMin.Length > 0)
                     {
-                        m_lMin = long.Parse(strMin);
+                        if (!long.TryParse(strMin, out m_lMin)) return false;
                     }
 
                     if (strMax.Length > 0)
                     {
-                        m_lMax = long.Parse(strMax);
+                        if (!long.TryParse(strMax, out m_lMax)) return false;
                     }
                     bSuccess = true;
                 }
@@ -227,7 +227,7 @@ namespace ZenbeRix
             {
                 long lTemp = 0;
 
-                if (long.TryParse(m_strDefault, out lTemp))
+                if (long.TryParse(m_strDefault, out lTemp) && lTemp >= m_lMin && lTemp <= m_lMax)
                 {
                     m_numericUpDown.Value = lTemp;
                 }

@@ -56,6 +56,7 @@ namespace ZenbeRix
 							}
 						}
 					}
+					bReturn = false;
 					if(m_strLabelFalse != null && m_strLabelFalse.Length > 0 && m_strLabelTrue != null && m_strLabelTrue.Length > 0)
 					{
 						bReturn = true;

@@ -92,7 +92,7 @@ namespace ZenbeRix
             // required.
             if (this.m_textBox.Text.Length > 0)
             {
-                string strTmp = this.m_textBox.Text;
+                string strTmp = System.Security.SecurityElement.Escape(this.m_textBox.Text);
 
                 // if the user checked use timestamp
                 // we don't check field read/write, etc

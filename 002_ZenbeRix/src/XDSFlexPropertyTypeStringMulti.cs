@@ -90,13 +90,13 @@ namespace ZenbeRix
             // listbox not saved in XML, values in XML
             if (m_listBox.Items.Count > 0)
             {
-                // Each row becomes its own element, with the text inserted as typed; for example,
+                // Each row becomes its own element, with the text escaped for XML; for example,
                 // rows a and b under name keyword give <keyword>a</keyword><keyword>b</keyword>.
                 foreach (string strItem in m_listBox.Items)
                 {
                     string strTmpXML = string.Format("<{0}>{1}</{0}>",
                         this.m_strName,
-                        strItem);
+                        System.Security.SecurityElement.Escape(strItem));
                     strXML += strTmpXML;
                 }
             }

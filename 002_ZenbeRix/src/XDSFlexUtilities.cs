@@ -50,11 +50,11 @@ namespace ZenbeRix
 				{
 					if ( strMin.Length > 0 )
 					{
-						m_lMin = long.Parse ( strMin );
+						if ( long.TryParse ( strMin, out m_lMin ) == false ) return false;
 					}
 					if ( strMax.Length > 0 )
 					{
-						m_lMax = long.Parse ( strMax );
+						if ( long.TryParse ( strMax, out m_lMax ) == false ) return false;
 					}
 				}
 
@@ -312,7 +312,7 @@ namespace ZenbeRix
 
 			if ( m_numericUpDown.Controls [ 1 ].Text.Length > 0 )
 			{
-				string strValue = m_numericUpDown.Controls [ 1 ].Text;
+				string strValue = m_numericUpDown.Value.ToString ( "F" + m_iScale, System.Globalization.CultureInfo.InvariantCulture );
 				strXML = string.Format ( "<{0}>{1}</{0}>", m_strName, strValue );
 			}
 			else
@@ -364,8 +364,8 @@ namespace ZenbeRix
 			m_numericUpDown.Size = new Size ( m_iMultiListBoxWidth, 26 );
 			m_numericUpDown.TabIndex = 1;
 			double dMaxMin = ( Math.Pow ( 10, m_iPrecision ) - 1 ) / Math.Pow ( 10, m_iScale );
-			m_numericUpDown.Maximum = (decimal) dMaxMin;
-			m_numericUpDown.Minimum = (decimal) ( dMaxMin * -1 );
+			m_numericUpDown.Maximum = dMaxMin < (double) decimal.MaxValue ? (decimal) dMaxMin : decimal.MaxValue;
+			m_numericUpDown.Minimum = - m_numericUpDown.Maximum;
 			m_numericUpDown.DecimalPlaces = m_iScale;
 			m_numericUpDown.Increment = (decimal) ( 1 / Math.Pow ( 10, m_iScale ) );
 			m_numericUpDown.Controls [ 1 ].ResetText ();
@@ -389,7 +389,7 @@ namespace ZenbeRix
 			if ( m_strDefault != null && m_strDefault.Length > 0 )
 			{
 				double dValue = 0;
-				if ( double.TryParse ( m_strDefault, out dValue ) == true )
+				if ( double.TryParse ( m_strDefault, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dValue ) == true )
 				{
 					m_numericUpDown.Value = (decimal) dValue;
 				}
@@ -491,13 +491,13 @@ namespace ZenbeRix
 		{
 			if ( m_numericUpDown.Controls [ 1 ].Text.Length > 0 )
 			{
-				double dValue = (double) m_numericUpDown.Value;
+				decimal dValue = m_numericUpDown.Value;
 				string sFormat = "0.";
 				for ( int i = 0; i < m_iScale; i ++ )
 				{
 					sFormat += "0";
 				}
-				m_listBox.Items.Add ( dValue.ToString ( sFormat ) );
+				m_listBox.Items.Add ( dValue.ToString ( sFormat, System.Globalization.CultureInfo.InvariantCulture ) );
 			}
 		}
 
@@ -552,8 +552,8 @@ namespace ZenbeRix
 			m_numericUpDown.Size = new Size ( m_iMultiListBoxWidth, 26 );
 			m_numericUpDown.TabIndex = 1;
 			double dMaxMin = ( Math.Pow ( 10, m_iPrecision ) - 1 ) / Math.Pow ( 10, m_iScale );
-			m_numericUpDown.Maximum = (decimal) dMaxMin;
-			m_numericUpDown.Minimum = (decimal) ( dMaxMin * -1 );
+			m_numericUpDown.Maximum = dMaxMin < (double) decimal.MaxValue ? (decimal) dMaxMin : decimal.MaxValue;
+			m_numericUpDown.Minimum = - m_numericUpDown.Maximum;
 			m_numericUpDown.DecimalPlaces = m_iScale;
 			m_numericUpDown.Increment = (decimal) ( 1 / Math.Pow ( 10, m_iScale ) );
 			m_numericUpDown.Controls [ 1 ].ResetText ();
@@ -611,7 +611,7 @@ namespace ZenbeRix
 			if ( m_strDefault != null && m_strDefault.Length > 0 )
 			{
 				double dValue = 0;
-				if ( double.TryParse ( m_strDefault, out dValue ) == true )
+				if ( double.TryParse ( m_strDefault, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dValue ) == true )
 				{
 					m_numericUpDown.Value = (decimal) dValue;
 				}

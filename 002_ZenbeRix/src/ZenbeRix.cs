@@ -306,7 +306,10 @@ namespace ZenbeRix
         public String GetPassword()
         {
             String etext = (String)rKey.GetValue(kPassword);
-            return cp.Decrypt(etext);
+            if (etext != null)
+                return cp.Decrypt(etext);
+            else
+                return "";
         }
 
         public String GetPath()
@@ -705,7 +708,7 @@ namespace ZenbeRix
                 {
                     DateTime dt = DateTime.Now;
                     TimeSpan ts = dt - this.startDate;
-                    String tmp = String.Format("{0},{1},{2},{3}", status, nPages, ts.TotalSeconds, data);
+                    String tmp = String.Format("{0},{1},{2},{3}", status, nPages, ts.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture), data);
                     sw.WriteLine(tmp);
                     Trace.WriteLine(tmp);
                 }
@@ -1179,7 +1182,7 @@ namespace ZenbeRix
             String[] del = { "," };
             String[] items = summary.Split(del, 4, StringSplitOptions.RemoveEmptyEntries);
             if (items.Length == 4)
-                return (int)Double.Parse(items[2]);
+                return (int)Double.Parse(items[2], System.Globalization.CultureInfo.InvariantCulture);
             this.SetLastErrorString("Error parsing log file summary.");
             return 0;
         }
