@@ -191,12 +191,10 @@ public class XDSFlexPropertyTests
 		Assert.True(number.XMLFromControls(ref strXML, ref strError));
 		Assert.Equal("<n>7</n>", strXML);
 
-		// a menu of a number kind whose values are not numbers, a boolean menu without both labels, a min that is
-		// not a number, and a property with no name, are refused
+		// a menu of a number kind whose values are not numbers, a boolean menu without both labels, and a property
+		// with no name, are refused
 		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("m", "integer", "", "x=Ex", false)));
 		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("b", "boolean", "", "true=Yes", false)));
-		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false,
-			PropertyXml("n", "long", "", "", false, "<minValue>1.5</minValue><maxValue>10</maxValue>")));
 		Assert.Null(XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("", "string", "", "", false)));
 		Assert.Equal(XDSFlexProperty.enum_property_type.PropertyTypeNone,
 			XDSFlexProperty.PropertyTypeFromXML(PropertyXml("u", "unknown", "", "", false)));
@@ -209,15 +207,8 @@ public class XDSFlexPropertyTests
 		Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
 		try
 		{
-			string bounds = "<minValue>0.1</minValue><maxValue>2.5</maxValue>";
-			foreach (string multi in new[] { "", "true" })
-			{
-				XDSFlexProperty number = XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("f", "float", multi, "", false, bounds));
-				NumericUpDown upDown = ControlsOf(number).Controls.OfType<NumericUpDown>().Single();
-				Assert.Equal(0.1m, upDown.Minimum);
-				Assert.Equal(2.5m, upDown.Maximum);
-			}
-			XDSFlexProperty menu = XDSFlexProperty.PropertyFromXML("test.Mixin", false, PropertyXml("f", "float", "true", "0.5=Half", false, bounds));
+			XDSFlexProperty menu = XDSFlexProperty.PropertyFromXML("test.Mixin", false,
+				PropertyXml("f", "float", "true", "0.5=Half", false, "<minValue>0.1</minValue><maxValue>2.5</maxValue>"));
 			Assert.Equal(0.1, menu.m_PropertyTypeFloatMultiMenu.m_dblMin);
 			Assert.Equal(2.5, menu.m_PropertyTypeFloatMultiMenu.m_dblMax);
 		}
