@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+using System.Windows.Forms;
+using System.Drawing;
+
+
+//***************************************************************
+namespace ZenbeRix
+{
+	public class XDSFlexPropertyTypeLongMultiMenu : XDSFlexPropertyTypeBase
+	{
+		public long m_lMin;
+		public long m_lMax;
+		public Dictionary<string, string> m_dictLableValue;
+		public RichTextBox m_labelRT;
+		public ComboBox m_comboBox;
+		public ListBox m_listBox;
+		public ToolTip m_toolTip;
+		public RoundButton m_buttonAdd;
+		public RoundButton m_buttonDelete;
+
+		public XDSFlexPropertyTypeLongMultiMenu ( string strPropertyClass )
+		{
+			m_strPropertyClass = strPropertyClass;
+			m_bMulti = true;
+			m_bMenu = true;
+
+			m_labelRT = null;
+			m_comboBox = null;
+			m_listBox = null;
+			m_toolTip = null;
+			m_buttonAdd = null;
+			m_buttonDelete = null;
+
+			m_lMin = Int32.MinValue;
+			m_lMax = Int32.MaxValue;
+		}
+
+		public bool FromXML ( XmlNode property_node )
+		{
+			bool bSuccess = BasePropertiesFromXML ( property_node );
+
+			if ( bSuccess )
+			{
+				string strMin = "";
+				string strMax = "";
+				if ( XDSFlexProperty.MinMaxStringsFromXML ( property_node, ref strMin, ref strMax ) )
+				{
+					if ( strMin.Length > 0 )
+					{
+						if ( long.TryParse ( strMin, out m_lMin ) == false ) return false;
+					}
+					if ( strMax.Length > 0 )
+					{
+						if ( long.TryParse ( strMax, out m_lMax ) == false ) return false;
+					}
+				}
+
+				m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML ( property_node );
+
+				//Check that all values are long's
+				if ( m_dictLableValue.Count > 0 )
+				{
+					foreach ( KeyValuePair<string, string> item in m_dictLableValue )
+					{
+						long lValue = 0;
+						if ( long.TryParse ( item.Value, out lValue ) == false )
+						{
+							bSuccess = false;
+							break;
+						}
+					}
+				}
+			}
+
+			return bSuccess;
+		}
+
+		public bool XMLFromControls ( ref string strXML, ref string strError )
+		{
+			bool bSuccess = true;
+			strXML = "";
+
+			if ( m_listBox.Items.Count > 0 )
+			{
+				foreach ( string item in m_listBox.Items )
+				{
+					string strValue = "";
+					if ( m_dictLableValue.TryGetValue ( item, out strValue ) == true )
+					{
+						string strXMLelement = string.Format ( "<{0}>{1}</{0}>", m_strName, strValue );
+						strXML += strXMLelement;
+					}
+				}
+			}
+			else
+			{
+				if ( m_bRequired == true )
+				{
+					strError = string.Format ( "At least one value of property named '{0}' is required.", m_strLabel );
+					bSuccess = false;
+				}
+			}
+			return bSuccess;
+		}
+
+		private void buttonAdd_Click ( object sender, System.EventArgs e )
+		{
+			if ( m_comboBox.SelectedItem != null )
+			{
+				m_listBox.Items.Add ( m_comboBox.SelectedItem );
+			}
+		}
+
+		private void buttonDelete_Click ( object sender, System.EventArgs e )
+		{
+			if ( m_listBox.SelectedIndex > -1 )
+			{
+				m_listBox.Items.RemoveAt ( m_listBox.SelectedIndex );
+			}
+		}
+
+		public void CreateControls ( ref Panel panel, ref int iY )
+		{
+			m_labelRT = new RichTextBox ();
+			m_comboBox = new ComboBox ();
+			m_listBox = new ListBox ();
+			m_buttonAdd = new RoundButton ();
+			m_buttonDelete = new RoundButton ();
+
+			panel.Controls.Add ( m_labelRT );
+			panel.Controls.Add ( m_comboBox );
+			panel.Controls.Add ( m_listBox );
+			panel.Controls.Add ( m_buttonAdd );
+			panel.Controls.Add ( m_buttonDelete );
+
+			m_labelRT.BackColor = SystemColors.Control;
+			m_labelRT.BorderStyle = BorderStyle.None;
+			m_labelRT.DetectUrls = false;
+			m_labelRT.Enabled = false;
+			m_labelRT.Location = new System.Drawing.Point ( m_iLabelX, iY );
+			m_labelRT.Multiline = false;
+			m_labelRT.Name = "label1";
+			m_labelRT.ReadOnly = true;
+			m_labelRT.ScrollBars = RichTextBoxScrollBars.None;
+			m_labelRT.Size = new System.Drawing.Size ( m_iControlX - m_iLabelX - 6, 26 );
+			m_labelRT.TabIndex = 0;
+			if ( m_bRequired == true )
+			{
+				Font defaultFont = Control.DefaultFont;
+				m_labelRT.Font = new Font ( defaultFont, FontStyle.Bold );
+			}
+			m_labelRT.SelectionColor = Color.Black;
+			m_labelRT.AppendText ( m_strLabel );
+			if ( m_bRequired == true )
+			{
+				m_labelRT.SelectionColor = Color.Red;
+				m_labelRT.AppendText ( " *" );
+			}
+
+			m_comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+			m_comboBox.FormattingEnabled = true;
+			m_comboBox.Location = new Point ( m_iControlX, iY );
+			m_comboBox.Name = "comboBox1";
+			m_comboBox.Size = new System.Drawing.Size ( 256, 28 );
+			m_comboBox.TabIndex = 1;
+
+			foreach ( KeyValuePair<string, string> item in m_dictLableValue )
+			{
+				m_comboBox.Items.Add ( item.Key );
+			}
+
+			m_buttonAdd.Margin = new System.Windows.Forms.Padding ( 1, 0, 0, 0 );
+			m_buttonAdd.FlatStyle = FlatStyle.Flat;
+			m_buttonAdd.FlatAppearance.BorderSize = 0;
+			m_buttonAdd.Font = new Font ( "Microsoft Sans Serif", 11.0f, ( FontStyle.Bold ), GraphicsUnit.Point, ( (byte) ( 0 ) ) );
+			m_buttonAdd.Location = new System.Drawing.Point ( m_iControlX + 256 + 6, iY - 2 );
+			m_buttonAdd.Name = "button2";
+			m_buttonAdd.Size = new System.Drawing.Size ( 25, 25 );
+			m_buttonAdd.TabIndex = 5;
+			m_buttonAdd.Text = "+";
+			m_buttonAdd.UseVisualStyleBackColor = true;
+			m_buttonAdd.Click += new System.EventHandler ( buttonAdd_Click );
+
+			iY += 28;
+			iY += m_iShortMargin;
+
+			m_listBox.FormattingEnabled = true;
+			m_listBox.ItemHeight = 20;
+			m_listBox.Location = new System.Drawing.Point ( m_iControlX, iY );
+			m_listBox.Name = "listBox1";
+			m_listBox.Size = new System.Drawing.Size ( 256, m_iMultiListBoxHeight );
+			m_listBox.TabIndex = 4;
+
+			m_buttonDelete.Margin = new System.Windows.Forms.Padding ( 1, 0, 0, 0 );
+			m_buttonDelete.FlatStyle = FlatStyle.Flat;
+			m_buttonDelete.FlatAppearance.BorderSize = 0;
+			m_buttonDelete.Font = new Font ( "Microsoft Sans Serif", 12.0f, ( FontStyle.Bold ), GraphicsUnit.Point, ( (byte) ( 0 ) ) );
+			m_buttonDelete.Location = new Point ( m_iControlX + 256 + 6, iY - 2 );
+			m_buttonDelete.Name = "button3";
+			m_buttonDelete.Size = new System.Drawing.Size ( 25, 25 );
+			m_buttonDelete.TabIndex = 6;
+			m_buttonDelete.Text = "-";
+			m_buttonDelete.UseVisualStyleBackColor = true;
+			m_buttonDelete.Click += new System.EventHandler ( buttonDelete_Click );
+
+			iY += m_iMultiListBoxHeight;
+			iY += m_iLongMargin;
+
+			SetDefault ();
+
+			m_toolTip = new ToolTip ();
+			m_toolTip.AutoPopDelay = 5000;
+			m_toolTip.InitialDelay = 1000;
+			m_toolTip.ReshowDelay = 500;
+			m_toolTip.ShowAlways = true;
+			string strToolTip = string.Format ( "Type: Long Menu Multi" );
+			m_toolTip.SetToolTip ( m_comboBox, strToolTip );
+		}
+
+		public void SetDefault ()
+		{
+			if ( m_strDefault != null && m_strDefault.Length > 0 )
+			{
+				foreach ( var item in m_dictLableValue )
+				{
+					if ( item.Value == m_strDefault )
+					{
+						m_comboBox.SelectedIndex = m_comboBox.Items.IndexOf ( item.Key );
+						return;
+					}
+				}
+			}
+		}
+
+		public void DeleteControls ( ref Panel panel )
+		{
+			panel.Controls.Remove ( m_labelRT );
+			panel.Controls.Remove ( m_comboBox );
+			panel.Controls.Remove ( m_listBox );
+			panel.Controls.Remove ( m_buttonAdd );
+			panel.Controls.Remove ( m_buttonDelete );
+
+			m_labelRT.Dispose ();
+			m_labelRT = null;
+			m_comboBox.Dispose ();
+			m_comboBox = null;
+			m_listBox.Dispose ();
+			m_listBox = null;
+			m_buttonAdd.Dispose ();
+			m_buttonAdd = null;
+			m_buttonDelete.Dispose ();
+			m_buttonDelete = null;
+			m_toolTip.Dispose ();
+			m_toolTip = null;
+		}
+	}
+}
