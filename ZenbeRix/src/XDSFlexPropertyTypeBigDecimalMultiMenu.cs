@@ -229,7 +229,7 @@ namespace ZenbeRix
             this.m_comboBox.FormattingEnabled = true;
             this.m_comboBox.Location = new System.Drawing.Point(this.m_iControlX, iY); // panel1
             this.m_comboBox.Name = "comboBox1";
-            this.m_comboBox.Size = new System.Drawing.Size(256, 28);
+            this.m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             this.m_comboBox.TabIndex = 1;
 
             // Only labels go into the combo box, in the dictionary's enumeration order.
@@ -247,7 +247,7 @@ namespace ZenbeRix
             this.m_buttonAdd.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             // The + button sits 6 pixels right of the 256-wide combo box and 2 pixels higher; a
             // control column of 150 puts it at x 412.
-            this.m_buttonAdd.Location = new System.Drawing.Point(this.m_iControlX + 256 + 6, iY - 2); // panel1
+            this.m_buttonAdd.Location = new System.Drawing.Point(this.m_iControlX + this.m_iMultiListBoxWidth + 6, iY - 2); // panel1
             this.m_buttonAdd.Name = "button2";
             this.m_buttonAdd.Size = new System.Drawing.Size(25, 25);
             // The TabIndex values 0, 1, 4, 5 and 6 order the label, combo box, list box, + button
@@ -268,7 +268,7 @@ namespace ZenbeRix
             this.m_listBox.ItemHeight = 20;
             this.m_listBox.Location = new System.Drawing.Point(this.m_iControlX, iY); // panel1
             this.m_listBox.Name = "listBox1";
-            this.m_listBox.Size = new System.Drawing.Size(256, m_iMultiListBoxHeight);
+            this.m_listBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, m_iMultiListBoxHeight);
             this.m_listBox.TabIndex = 4; // tab order
 
             // 
@@ -280,7 +280,7 @@ namespace ZenbeRix
             this.m_buttonDelete.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             // Uses the same x as + but lines up with the top of the list box, because iY has
             // already moved past the combo row.
-            this.m_buttonDelete.Location = new System.Drawing.Point(this.m_iControlX + 256 + 6, iY - 2); // panel1
+            this.m_buttonDelete.Location = new System.Drawing.Point(this.m_iControlX + this.m_iMultiListBoxWidth + 6, iY - 2); // panel1
             this.m_buttonDelete.Name = "button3";
             this.m_buttonDelete.Size = new System.Drawing.Size(25, 25);
             this.m_buttonDelete.TabIndex = 6; // tab order

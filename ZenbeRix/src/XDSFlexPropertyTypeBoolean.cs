@@ -73,7 +73,7 @@ namespace ZenbeRix
 
 			m_checkBox.Location = new Point(m_iControlX, iY);
 			m_checkBox.Name = "checkBox1";
-			m_checkBox.Size = new Size(256, 26);
+			m_checkBox.Size = new Size(m_iMultiListBoxWidth, 26);
 			m_checkBox.TabIndex = 1;
 
 			iY += 26;

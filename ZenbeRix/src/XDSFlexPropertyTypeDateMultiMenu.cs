@@ -138,7 +138,7 @@ namespace ZenbeRix
             m_comboBox.FormattingEnabled = true;
             m_comboBox.Location = new System.Drawing.Point(m_iControlX, iY);
             m_comboBox.Name = "comboBox1";
-            m_comboBox.Size = new System.Drawing.Size(256, 28);
+            m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
 
             foreach (var pair in m_dictLableValue)
@@ -152,7 +152,7 @@ namespace ZenbeRix
             m_buttonAdd.FlatStyle = FlatStyle.Flat;
             m_buttonAdd.FlatAppearance.BorderSize = 0;
             m_buttonAdd.Font = new Font("Microsoft Sans Serif", 11.0f, System.Drawing.FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            m_buttonAdd.Location = new System.Drawing.Point(m_iControlX + 256 + 6, iY - 2);
+            m_buttonAdd.Location = new System.Drawing.Point(m_iControlX + m_iMultiListBoxWidth + 6, iY - 2);
             m_buttonAdd.Name = "button2";
             m_buttonAdd.Size = new System.Drawing.Size(25, 25);
             m_buttonAdd.TabIndex = 5;
@@ -168,7 +168,7 @@ namespace ZenbeRix
             m_listBox.ItemHeight = 20;
             m_listBox.Location = new System.Drawing.Point(m_iControlX, iY);
             m_listBox.Name = "listBox1";
-            m_listBox.Size = new System.Drawing.Size(256, m_iMultiListBoxHeight);
+            m_listBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, m_iMultiListBoxHeight);
             m_listBox.TabIndex = 4;
             //
             // m_buttonDelete
@@ -177,7 +177,7 @@ namespace ZenbeRix
             m_buttonDelete.FlatStyle = FlatStyle.Flat;
             m_buttonDelete.FlatAppearance.BorderSize = 0;
             m_buttonDelete.Font = new Font("Microsoft Sans Serif", 12.0f, System.Drawing.FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            m_buttonDelete.Location = new System.Drawing.Point(m_iControlX + 256 + 6, iY - 2);
+            m_buttonDelete.Location = new System.Drawing.Point(m_iControlX + m_iMultiListBoxWidth + 6, iY - 2);
             m_buttonDelete.Name = "button3";
             m_buttonDelete.Size = new System.Drawing.Size(25, 25);
             m_buttonDelete.TabIndex = 6;

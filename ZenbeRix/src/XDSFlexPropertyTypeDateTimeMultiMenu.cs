@@ -156,7 +156,7 @@ namespace ZenbeRix
 					m_iControlX, 
                     iY);
 				m_comboBox.Name = "comboBox1";
-				m_comboBox.Size = new Size(256, 28);
+				m_comboBox.Size = new Size(m_iMultiListBoxWidth, 28);
 				m_comboBox.TabIndex = 1;
 
 				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLableValue)
@@ -168,7 +168,7 @@ namespace ZenbeRix
 				m_buttonAdd.FlatStyle = FlatStyle.Flat;
 				m_buttonAdd.FlatAppearance.BorderSize = 0;
 				m_buttonAdd.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-				m_buttonAdd.Location = new System.Drawing.Point(m_iControlX + 256 + 6, iY - 2);
+				m_buttonAdd.Location = new System.Drawing.Point(m_iControlX + m_iMultiListBoxWidth + 6, iY - 2);
 				m_buttonAdd.Name = "button2";
 				m_buttonAdd.Size = new System.Drawing.Size(25, 25);
 				m_buttonAdd.TabIndex = 5;
@@ -193,7 +193,7 @@ namespace ZenbeRix
                     iY);
 				m_listBox.Name = "listBox1";
 				m_listBox.Size = new Size(
-					256, 
+					m_iMultiListBoxWidth, 
                     m_iMultiListBoxHeight);
 				m_listBox.TabIndex = 4;
 
@@ -201,7 +201,7 @@ namespace ZenbeRix
 				m_buttonDelete.FlatStyle = FlatStyle.Flat;
 				m_buttonDelete.FlatAppearance.BorderSize = 0;
 				m_buttonDelete.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-				m_buttonDelete.Location = new System.Drawing.Point(m_iControlX + 256 + 6, iY - 2);
+				m_buttonDelete.Location = new System.Drawing.Point(m_iControlX + m_iMultiListBoxWidth + 6, iY - 2);
 				m_buttonDelete.Name = "button3";
 				m_buttonDelete.Size = new System.Drawing.Size(25, 25);
 				m_buttonDelete.TabIndex = 6;

@@ -219,7 +219,7 @@ namespace ZenbeRix
             m_comboBox.FormattingEnabled = true;
             m_comboBox.Location = new System.Drawing.Point(m_iControlX, iY);
             m_comboBox.Name = "comboBox1";
-            m_comboBox.Size = new System.Drawing.Size(256, 28);
+            m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
             // add menu items to list
             foreach (KeyValuePair<string, string> item in m_dictLableValue)
@@ -233,7 +233,7 @@ namespace ZenbeRix
             this.m_buttonAdd.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.m_buttonAdd.FlatAppearance.BorderSize = 0;
             this.m_buttonAdd.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.0F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.m_buttonAdd.Location = new System.Drawing.Point(m_iControlX + 256 + 6, iY - 2);
+            this.m_buttonAdd.Location = new System.Drawing.Point(m_iControlX + m_iMultiListBoxWidth + 6, iY - 2);
             this.m_buttonAdd.Name = "button2";
             this.m_buttonAdd.Size = new System.Drawing.Size(25, 25);
             this.m_buttonAdd.TabIndex = 5;
@@ -250,7 +250,7 @@ namespace ZenbeRix
             m_listBox.ItemHeight = 20;
             m_listBox.Location = new System.Drawing.Point(m_iControlX, iY);
             m_listBox.Name = "listBox1";
-            m_listBox.Size = new System.Drawing.Size(256, m_iMultiListBoxHeight);
+            m_listBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, m_iMultiListBoxHeight);
             m_listBox.TabIndex = 4;
             // 
             // button3
@@ -259,7 +259,7 @@ namespace ZenbeRix
             this.m_buttonDelete.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.m_buttonDelete.FlatAppearance.BorderSize = 0;
             this.m_buttonDelete.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.m_buttonDelete.Location = new System.Drawing.Point(m_iControlX + 256 + 6, iY - 2);
+            this.m_buttonDelete.Location = new System.Drawing.Point(m_iControlX + m_iMultiListBoxWidth + 6, iY - 2);
             this.m_buttonDelete.Name = "button3";
             this.m_buttonDelete.Size = new System.Drawing.Size(25, 25);
             this.m_buttonDelete.TabIndex = 6;

@@ -159,7 +159,7 @@ namespace ZenbeRix
 					m_iControlX,
 					iY);
 				m_comboBox.Name = "comboBox1";
-				m_comboBox.Size = new Size(256, 28);
+				m_comboBox.Size = new Size(m_iMultiListBoxWidth, 28);
 				m_comboBox.TabIndex = 1;
 
 				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLableValue)

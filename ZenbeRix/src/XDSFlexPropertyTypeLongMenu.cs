@@ -146,7 +146,7 @@ namespace ZenbeRix
             m_comboBox.FormattingEnabled = true;
             m_comboBox.Location = new System.Drawing.Point(m_iControlX, iY);
             m_comboBox.Name = "comboBox1";
-            m_comboBox.Size = new System.Drawing.Size(256, 28);
+            m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
             // add menu items to list
             foreach (KeyValuePair<string, string> item in m_dictLableValue)

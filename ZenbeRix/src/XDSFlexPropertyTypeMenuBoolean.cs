@@ -129,7 +129,7 @@ namespace ZenbeRix
 			m_comboBox.FormattingEnabled = true;
 			m_comboBox.Location = new Point(m_iControlX, iY);
 			m_comboBox.Name = "comboBox1";
-			m_comboBox.Size = new Size(256, 28);
+			m_comboBox.Size = new Size(m_iMultiListBoxWidth, 28);
 			m_comboBox.TabIndex = 1;
 			m_comboBox.Items.Add(m_strLabelFalse);
 			m_comboBox.Items.Add(m_strLabelTrue);

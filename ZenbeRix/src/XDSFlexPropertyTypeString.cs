@@ -183,7 +183,7 @@ namespace ZenbeRix
             // 
             this.m_textBox.Location = new System.Drawing.Point(this.m_iControlX, iY);
             this.m_textBox.Name = "textBox1";
-            this.m_textBox.Size = new System.Drawing.Size(256, 26);
+            this.m_textBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 26);
             this.m_textBox.TabIndex = 1;
             // The size read from XML caps how many characters the user can type here.
             this.m_textBox.MaxLength = m_iSize;

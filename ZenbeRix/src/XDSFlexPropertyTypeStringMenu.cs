@@ -170,7 +170,7 @@ namespace ZenbeRix
             this.m_comboBox.FormattingEnabled = true;
             this.m_comboBox.Location = new System.Drawing.Point(this.m_iControlX, iY);
             this.m_comboBox.Name = "comboBox1";
-            this.m_comboBox.Size = new System.Drawing.Size(256, 28);
+            this.m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             this.m_comboBox.TabIndex = 1;
 
             // Only labels are added, in the dictionary's enumeration order; the DropDownList style

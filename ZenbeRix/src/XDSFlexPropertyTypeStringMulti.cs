@@ -198,7 +198,7 @@ namespace ZenbeRix
             // 
             this.m_textBox.Location = new System.Drawing.Point(this.m_iControlX, iY); // panel1
             this.m_textBox.Name = "textBox1";
-            this.m_textBox.Size = new System.Drawing.Size(256, 26);
+            this.m_textBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 26);
             this.m_textBox.TabIndex = 1;
             // This caps the length of a single entry; the number of entries in the list has no
             // limit here.
@@ -213,7 +213,7 @@ namespace ZenbeRix
             this.m_buttonAdd.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             // Places + 6 pixels right of the 256-wide text box and 2 pixels up; a control column
             // of 150 gives x 412.
-            this.m_buttonAdd.Location = new System.Drawing.Point(this.m_iControlX + 256 + 6, iY - 2); // panel1
+            this.m_buttonAdd.Location = new System.Drawing.Point(this.m_iControlX + this.m_iMultiListBoxWidth + 6, iY - 2); // panel1
             this.m_buttonAdd.Name = "button2";
             this.m_buttonAdd.Size = new System.Drawing.Size(25, 25);
             this.m_buttonAdd.TabIndex = 5; // tab order
@@ -234,7 +234,7 @@ namespace ZenbeRix
             this.m_listBox.ItemHeight = 20;
             this.m_listBox.Location = new System.Drawing.Point(this.m_iControlX, iY); // panel1
             this.m_listBox.Name = "listBox1";
-            this.m_listBox.Size = new System.Drawing.Size(256, m_iMultiListBoxHeight);
+            this.m_listBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, m_iMultiListBoxHeight);
             this.m_listBox.TabIndex = 4; // tab order
 
             // 
@@ -245,7 +245,7 @@ namespace ZenbeRix
             this.m_buttonDelete.FlatAppearance.BorderSize = 0;
             this.m_buttonDelete.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             // Uses the same x as +, but on the list box's row, because iY has already moved down.
-            this.m_buttonDelete.Location = new System.Drawing.Point(this.m_iControlX + 256 + 6, iY - 2); // panel1
+            this.m_buttonDelete.Location = new System.Drawing.Point(this.m_iControlX + this.m_iMultiListBoxWidth + 6, iY - 2); // panel1
             this.m_buttonDelete.Name = "button3";
             this.m_buttonDelete.Size = new System.Drawing.Size(25, 25);
             this.m_buttonDelete.TabIndex = 6; // tab order

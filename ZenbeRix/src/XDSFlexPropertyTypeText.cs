@@ -98,7 +98,7 @@ namespace ZenbeRix
             // textBox1
             m_textBox.Location = new System.Drawing.Point(m_iControlX, iY);
             m_textBox.Name = "textBox1";
-            m_textBox.Size = new System.Drawing.Size(256, m_iMultiListBoxHeight);
+            m_textBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, m_iMultiListBoxHeight);
             m_textBox.TabIndex = 1;
             m_textBox.MaxLength = m_iSize;
 
