@@ -69,7 +69,7 @@ namespace CALROFENFlexAgent
         }
         #region -:: DocuShare Flex Helper functions ::
 
-        static void XDSFlexDeleteDocumentClasType()
+        static void XDSFlexDeleteDocumentClassType()
         {
             // Parsing with XmlDocument
             XmlDocument doc = new XmlDocument();
@@ -77,14 +77,14 @@ namespace CALROFENFlexAgent
             string strDeleteClassPropertyInXML = doc.InnerXml;
 
             XDSFlexHttpRequest theHTTPRequest = new XDSFlexHttpRequest(m_strServerURL, m_strAccount, m_strPassword);
-            theHTTPRequest.m_bBasicAutorization = false;
+            theHTTPRequest.m_bBasicAuthorization = false;
             theHTTPRequest.m_bLogIn = false;
             theHTTPRequest.m_strRequestType = "POST";
 
             theHTTPRequest.DeleteClassType(strDeleteClassPropertyInXML);
         }
 
-        private static void XDSFlexAddDocumentClasType()
+        private static void XDSFlexAddDocumentClassType()
         {
             // Parsing with XmlDocument
             XmlDocument doc = new XmlDocument();
@@ -92,7 +92,7 @@ namespace CALROFENFlexAgent
             string strAddClassPropertyInXML = doc.InnerXml;
 
             XDSFlexHttpRequest theHTTPRequest = new XDSFlexHttpRequest(m_strServerURL, m_strAccount, m_strPassword);
-            theHTTPRequest.m_bBasicAutorization = false;
+            theHTTPRequest.m_bBasicAuthorization = false;
             theHTTPRequest.m_bLogIn = false;
             theHTTPRequest.m_strRequestType = "POST";
 
@@ -105,7 +105,7 @@ namespace CALROFENFlexAgent
             XDSFlexHttpRequest theHTTPRequest = new XDSFlexHttpRequest(m_strServerURL, m_strAccount, m_strPassword);
             // Specify "/xcm/v1/shadow/elf/schema/xml" instead of "/xcm/v1/shadow/elf/schema/class" in the line below
             // to see entire schema of this DocuShare Flex.
-            theHTTPRequest.m_bBasicAutorization = false;
+            theHTTPRequest.m_bBasicAuthorization = false;
             theHTTPRequest.m_bLogIn = false;
             theHTTPRequest.m_strRequestType = "GET";
 
@@ -113,7 +113,7 @@ namespace CALROFENFlexAgent
 
             List<string> listOfAllClassTypes = new List<string>();
             List<string> listOfClassTypesForDisplaying = new List<string>();
-            List<string> listOfMinxins = new List<string>();
+            List<string> listOfMixins = new List<string>();
 
             List<XDSFlexProperty> listOfDisplayableMixinProperties = new List<XDSFlexProperty>();
             List<XDSFlexProperty> listOfDocumentClassProperties = new List<XDSFlexProperty>();
@@ -133,7 +133,7 @@ namespace CALROFENFlexAgent
                         XmlAttribute theAttribute = theCollection["name"];
                         if (theAttribute != null)
                         {
-                            listOfMinxins.Add(theAttribute.InnerText);
+                            listOfMixins.Add(theAttribute.InnerText);
                         }
                     }
                 }
@@ -255,7 +255,7 @@ namespace CALROFENFlexAgent
                                     }
 
                                     // Find all mixins the class type includes and add it/them to the dictXDSFlexProperties
-                                    // unless they are in the listOfMinxins of com.xerox.xcm.falcon.Document
+                                    // unless they are in the listOfMixins of com.xerox.xcm.falcon.Document
                                     string strTheClassXPath = string.Format("./classes/class/classType[@name='{0}']/mixin", strClassTypeName);
                                     var classMixinNodeList = doc.SelectNodes(strTheClassXPath);
                                     foreach (XmlNode theClassMixinNode in classMixinNodeList)
@@ -266,7 +266,7 @@ namespace CALROFENFlexAgent
                                             XmlAttribute theAttribute = theCollection["name"];
                                             if (theAttribute != null)
                                             {
-                                                if (!listOfMinxins.Contains(theAttribute.InnerText))
+                                                if (!listOfMixins.Contains(theAttribute.InnerText))
                                                 {
                                                     // At this time we just support properties defined in mixin tags,
                                                     // even though whether properties for a class can be defined in a class tag.
@@ -320,7 +320,7 @@ namespace CALROFENFlexAgent
             string strErrorMessage = "";
             XDSFlexHttpRequest theHTTPRequest = new XDSFlexHttpRequest(m_strServerURL, m_strAccount, m_strPassword);
 
-            theHTTPRequest.m_bBasicAutorization = false;
+            theHTTPRequest.m_bBasicAuthorization = false;
             theHTTPRequest.m_bLogIn = true;
             theHTTPRequest.m_strRequestType = "POST";
 
@@ -351,7 +351,7 @@ namespace CALROFENFlexAgent
                 && (m_strPassword.Length > 0)) // means LogIn attempt is made.
             {
                 XDSFlexHttpRequest theHTTPRequest = new XDSFlexHttpRequest(m_strServerURL, m_strAccount, m_strPassword);
-                theHTTPRequest.m_bBasicAutorization = false;
+                theHTTPRequest.m_bBasicAuthorization = false;
                 theHTTPRequest.m_bLogIn = false;            // it's LogOut 
                 theHTTPRequest.m_bLogOut = true;            // it's LogOut 
                 theHTTPRequest.m_strRequestType = "DELETE"; // it's LogOut 

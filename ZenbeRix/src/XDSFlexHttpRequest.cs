@@ -19,7 +19,7 @@ namespace ZenbeRix
 
 		private static CookieContainer s_session = new CookieContainer();
 
-		public bool m_bBasicAutorization;
+		public bool m_bBasicAuthorization;
 		public bool m_bLogIn;
 		public bool m_bLogOut;
 		public string m_strRequestType;
@@ -34,7 +34,7 @@ namespace ZenbeRix
 			m_strServerURL = strServerURL.TrimEnd('/');
 			m_strAccount = strAccount;
 			m_strPassword = strPassword;
-			m_bBasicAutorization = false;
+			m_bBasicAuthorization = false;
 			m_bLogIn = false;
 			m_bLogOut = false;
 			m_strRequestType = "GET";
@@ -128,7 +128,7 @@ namespace ZenbeRix
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(m_strServerURL + strPath);
 				request.Method = m_strRequestType;
 				request.CookieContainer = s_session;
-				if (m_bBasicAutorization)
+				if (m_bBasicAuthorization)
 				{
 					request.Headers[HttpRequestHeader.Authorization] = "Basic " +
 						Convert.ToBase64String(Encoding.UTF8.GetBytes(m_strAccount + ":" + m_strPassword));

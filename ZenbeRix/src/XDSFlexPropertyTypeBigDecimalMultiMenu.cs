@@ -3,7 +3,7 @@
  * FromXML fills the menu dictionary and the precision and scale. CreateControls lays out a
  * drop-down of labels with + and - buttons beside a list box, and XMLFromControls writes one
  * element per collected label using its mapped value. The combo box and list box hold labels, not
- * values, so every lookup goes back through m_dictLableValue. CreateControls must run before
+ * values, so every lookup goes back through m_dictLabelValue. CreateControls must run before
  * SetDefault, XMLFromControls or DeleteControls, because they all use the controls it creates.
  */
 using System;
@@ -25,7 +25,7 @@ namespace ZenbeRix
         /// Keys are the labels shown in the combo box and list box, and values are what
         /// XMLFromControls writes; FromXML replaces this dictionary wholesale.
         /// </summary>
-        public Dictionary<string, string> m_dictLableValue; // from DTD
+        public Dictionary<string, string> m_dictLabelValue; // from DTD
 
         // from DTD
         // <!ELEMENT width (#PCDATA)>
@@ -64,7 +64,7 @@ namespace ZenbeRix
             // from DTD
             m_iPrecision = 0;
             m_iScale = 0;
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
         }
 
         public bool FromXML(XmlNode property_node)
@@ -95,8 +95,8 @@ namespace ZenbeRix
 
                     // Replaces the empty dictionary from the constructor; if it comes back empty,
                     // the combo box will have no entries to pick.
-                    m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                    if (m_dictLableValue.Count > 0)
+                    m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                    if (m_dictLabelValue.Count > 0)
                     {
                         bFromXML = true;
                     }
@@ -120,7 +120,7 @@ namespace ZenbeRix
                 foreach (string strLabel in m_listBox.Items)
                 {
                     string strValue = "";
-                    if (m_dictLableValue.TryGetValue( strLabel, out strValue))
+                    if (m_dictLabelValue.TryGetValue( strLabel, out strValue))
                     {
                         string strTmpXML = string.Format("<{0}>{1}</{0}>",
                         this.m_strName,
@@ -233,7 +233,7 @@ namespace ZenbeRix
             this.m_comboBox.TabIndex = 1;
 
             // Only labels go into the combo box, in the dictionary's enumeration order.
-            foreach (KeyValuePair<string, string> pair in m_dictLableValue)
+            foreach (KeyValuePair<string, string> pair in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(pair.Key);
             }
@@ -319,7 +319,7 @@ namespace ZenbeRix
             if (m_strDefault != null &&
                 m_strDefault.Length > 0)
             {
-                foreach (KeyValuePair<string, string> pair in m_dictLableValue)
+                foreach (KeyValuePair<string, string> pair in m_dictLabelValue)
                 {
                     if (pair.Value == m_strDefault)
                     {

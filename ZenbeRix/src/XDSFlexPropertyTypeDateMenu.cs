@@ -8,7 +8,7 @@ namespace ZenbeRix
 {
 	public class XDSFlexPropertyTypeDateMenu : XDSFlexPropertyTypeBase
 	{
-		public Dictionary<string, string>	m_dictLableValue;
+		public Dictionary<string, string>	m_dictLabelValue;
 		public RichTextBox					m_labelRT;
 		public ComboBox						m_comboBox;
 		public ToolTip						m_toolTip;
@@ -18,7 +18,7 @@ namespace ZenbeRix
 			m_strPropertyClass = strPropertyClass;
 			m_bMulti = false;
 			m_bMenu = true;
-			m_dictLableValue = new Dictionary<string, string>();
+			m_dictLabelValue = new Dictionary<string, string>();
 			m_labelRT = null;
 			m_comboBox = null;
 			m_toolTip = null;
@@ -31,8 +31,8 @@ namespace ZenbeRix
 			bReturn = BasePropertiesFromXML(property_node);
 			if(bReturn == true)
 			{
-				m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-				if(m_dictLableValue.Count > 0)
+				m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+				if(m_dictLabelValue.Count > 0)
 				{
 					bReturn = true;
 				}
@@ -49,7 +49,7 @@ namespace ZenbeRix
 			{
 				string		strLabel = m_comboBox.SelectedItem.ToString();
 				string		strValue;
-				if(m_dictLableValue.TryGetValue(strLabel, out strValue) == true)
+				if(m_dictLabelValue.TryGetValue(strLabel, out strValue) == true)
 				{
 					strXML = String.Format("<{0}>{1}</{0}>", m_strName, strValue);
 				}
@@ -100,7 +100,7 @@ namespace ZenbeRix
 			m_comboBox.Name = "comboBox1";
 			m_comboBox.Size = new Size(m_iMultiListBoxWidth, 28);
 			m_comboBox.TabIndex = 1;
-			foreach(KeyValuePair<string, string> ValuePair in m_dictLableValue)
+			foreach(KeyValuePair<string, string> ValuePair in m_dictLabelValue)
 			{
 				m_comboBox.Items.Add(ValuePair.Key);
 			}
@@ -122,7 +122,7 @@ namespace ZenbeRix
 		{
 			if(m_strDefault != null && m_strDefault.Length > 0)
 			{
-				foreach(KeyValuePair<string, string> ValuePair in m_dictLableValue)
+				foreach(KeyValuePair<string, string> ValuePair in m_dictLabelValue)
 				{
 					if(ValuePair.Value == m_strDefault)
 					{

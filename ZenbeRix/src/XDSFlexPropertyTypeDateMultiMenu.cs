@@ -8,7 +8,7 @@ namespace ZenbeRix
 {
     public class XDSFlexPropertyTypeDateMultiMenu : XDSFlexPropertyTypeBase
     {
-        public Dictionary<string, string> m_dictLableValue;
+        public Dictionary<string, string> m_dictLabelValue;
 
         public RichTextBox m_labelRT;
         public ComboBox m_comboBox;
@@ -23,7 +23,7 @@ namespace ZenbeRix
             m_bMulti = true;
             m_bMenu = true;
 
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
 
             m_labelRT = null;
             m_comboBox = null;
@@ -38,8 +38,8 @@ namespace ZenbeRix
             Boolean bSuccess = BasePropertiesFromXML(property_node);
             if (bSuccess)
             {
-                m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                if (m_dictLableValue.Count > 0)
+                m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                if (m_dictLabelValue.Count > 0)
                 {
                     bSuccess = true;
                 }
@@ -57,7 +57,7 @@ namespace ZenbeRix
                 foreach (String strItem in m_listBox.Items)
                 {
                     String strValue;
-                    if (m_dictLableValue.TryGetValue(strItem, out strValue))
+                    if (m_dictLabelValue.TryGetValue(strItem, out strValue))
                     {
                         String strT = String.Format("<{0}>{1}</{0}>", m_strName, strValue);
                         strXML = strXML + strT;
@@ -141,7 +141,7 @@ namespace ZenbeRix
             m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
 
-            foreach (var pair in m_dictLableValue)
+            foreach (var pair in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(pair.Key);
             }
@@ -204,7 +204,7 @@ namespace ZenbeRix
         {
             if (m_strDefault != null && m_strDefault.Length > 0)
             {
-                foreach (var pair in m_dictLableValue)
+                foreach (var pair in m_dictLabelValue)
                 {
                     if (pair.Value == m_strDefault)
                     {

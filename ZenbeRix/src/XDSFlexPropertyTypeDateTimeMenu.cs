@@ -9,7 +9,7 @@ namespace ZenbeRix
     public class XDSFlexPropertyTypeDateTimeMenu : XDSFlexPropertyTypeBase
     {
         public DateTime m_DateTimeValue;
-        public Dictionary<string, string> m_dictLableValue;
+        public Dictionary<string, string> m_dictLabelValue;
 
         public RichTextBox m_labelRT;
         public ComboBox m_comboBox;
@@ -21,7 +21,7 @@ namespace ZenbeRix
             m_bMulti = false;
             m_bMenu = true;
 
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
 
             m_labelRT = null;
             m_comboBox = null;
@@ -33,8 +33,8 @@ namespace ZenbeRix
             Boolean bSuccess = BasePropertiesFromXML(property_node);
             if (bSuccess)
             {
-                m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                if (m_dictLableValue.Count > 0)
+                m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                if (m_dictLabelValue.Count > 0)
                 {
                     bSuccess = true;
                 }
@@ -51,7 +51,7 @@ namespace ZenbeRix
             {
                 String strItem = m_comboBox.SelectedItem.ToString();
                 String strValue;
-                if (m_dictLableValue.TryGetValue(strItem, out strValue))
+                if (m_dictLabelValue.TryGetValue(strItem, out strValue))
                 {
                     strXML = String.Format("<{0}>{1}</{0}>", m_strName, strValue);
                 }
@@ -111,7 +111,7 @@ namespace ZenbeRix
             m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
 
-            foreach (var pair in m_dictLableValue)
+            foreach (var pair in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(pair.Key);
             }
@@ -134,7 +134,7 @@ namespace ZenbeRix
         {
             if (m_strDefault != null && m_strDefault.Length > 0)
             {
-                foreach (var pair in m_dictLableValue)
+                foreach (var pair in m_dictLabelValue)
                 {
                     if (pair.Value == m_strDefault)
                     {

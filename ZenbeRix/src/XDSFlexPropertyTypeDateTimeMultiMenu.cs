@@ -8,7 +8,7 @@ namespace ZenbeRix
 {
 	public class XDSFlexPropertyTypeDateTimeMultiMenu : XDSFlexPropertyTypeBase
 	{
-		public Dictionary<string, string> m_dictLableValue;
+		public Dictionary<string, string> m_dictLabelValue;
 
 		public RichTextBox m_labelRT;
 
@@ -26,7 +26,7 @@ namespace ZenbeRix
 			m_bMulti = true;
 			m_bMenu = true;
 
-			m_dictLableValue = new Dictionary<string, string>();
+			m_dictLabelValue = new Dictionary<string, string>();
 
 			m_labelRT = null;
 			m_comboBox = null;
@@ -44,9 +44,9 @@ namespace ZenbeRix
 			bool b = BasePropertiesFromXML(property_node);
 			if (b == true)
 			{
-				m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(
+				m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(
 					property_node);
-				if (m_dictLableValue.Count > 0)
+				if (m_dictLabelValue.Count > 0)
 					b = true;
 			}
 
@@ -66,7 +66,7 @@ namespace ZenbeRix
 				{
 					string s_list_value;
 				
-					if (m_dictLableValue.TryGetValue(
+					if (m_dictLabelValue.TryGetValue(
 						s_list_item,
 						out s_list_value) == true)
 					{
@@ -159,7 +159,7 @@ namespace ZenbeRix
 				m_comboBox.Size = new Size(m_iMultiListBoxWidth, 28);
 				m_comboBox.TabIndex = 1;
 
-				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLableValue)
+				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLabelValue)
 				{
 					m_comboBox.Items.Add(kvp_label_value.Key);
 				}
@@ -231,7 +231,7 @@ namespace ZenbeRix
 		{
 			if (m_strDefault != null && m_strDefault.Length > 0)
 			{
-				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLableValue)
+				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLabelValue)
 				{
 					if (kvp_label_value.Value == m_strDefault)
 					{

@@ -24,7 +24,7 @@ namespace ZenbeRix
 
         // Dictionary to hold menu values.
         // Label - value
-        public Dictionary<string, string> m_dictLableValue;
+        public Dictionary<string, string> m_dictLabelValue;
 
         // Controls
 
@@ -63,7 +63,7 @@ namespace ZenbeRix
             m_dblMin = m_dblMax * -1;
 
             // Dictionary to hold label value pairs.
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
         }
 
         public Boolean FromXML(XmlNode property_node)
@@ -130,8 +130,8 @@ namespace ZenbeRix
                 }
 
                 // Menu Entries
-                m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                if (m_dictLableValue.Count > 0)
+                m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                if (m_dictLabelValue.Count > 0)
                 {
                     bRV = true;
                 }
@@ -154,7 +154,7 @@ namespace ZenbeRix
 
                 // Convert label to value.
                 string strVal = "";
-                if (m_dictLableValue.TryGetValue(strLabel, out strVal) == true)
+                if (m_dictLabelValue.TryGetValue(strLabel, out strVal) == true)
                 {
                     // String.
                     string strElement = string.Format(
@@ -222,7 +222,7 @@ namespace ZenbeRix
             m_comboBox.TabIndex = 1;
 
             // Fill combobox with menu entries.
-            foreach (KeyValuePair<string, string> labelValue in m_dictLableValue)
+            foreach (KeyValuePair<string, string> labelValue in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(labelValue.Key);
             }
@@ -258,7 +258,7 @@ namespace ZenbeRix
             if (m_strDefault != null && m_strDefault.Length > 0)
             {
                 // Convert value to label.
-                foreach (KeyValuePair<string, string> labelValue in m_dictLableValue)
+                foreach (KeyValuePair<string, string> labelValue in m_dictLabelValue)
                 {
                     if (labelValue.Value == m_strDefault)
                     {

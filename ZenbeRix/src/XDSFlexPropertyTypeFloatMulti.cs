@@ -147,15 +147,12 @@ namespace ZenbeRix
             // Were any items added to the multi list?
             if (m_listBox.Items.Count > 0)
             {
-                foreach (object OT in m_listBox.Items)
+                foreach (string strItem in m_listBox.Items)
                 {
-                    // Convert to string.
-                    string strOT = OT as string;
-
                     string strElement = string.Format(
                         "<{0}>{1}</{0}>",
                         m_strName,
-                        strOT);
+                        strItem);
 
                     // Concatenate.
                     strXML += strElement;
@@ -178,14 +175,14 @@ namespace ZenbeRix
             if (m_numericUpDown.Controls[1].Text.Length > 0)
             {
                 // The value as it stands, with a decimal point whatever the culture.
-                decimal decOT = m_numericUpDown.Value;
+                decimal decValue = m_numericUpDown.Value;
                 string strValue = "0.";
                 for(int i=0; i< m_iScale; i++)
                 {
                     strValue += "0";
                 }
 
-                m_listBox.Items.Add(decOT.ToString(strValue, System.Globalization.CultureInfo.InvariantCulture));
+                m_listBox.Items.Add(decValue.ToString(strValue, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 

@@ -16,7 +16,7 @@ namespace ZenbeRix
         public double m_dblMax;
         public int m_iPrecision;
         public int m_iScale;
-        public Dictionary<string, string> m_dictLableValue;
+        public Dictionary<string, string> m_dictLabelValue;
         public RichTextBox m_labelRT;
         public ComboBox m_comboBox;
         public ListBox m_listBox;
@@ -42,7 +42,7 @@ namespace ZenbeRix
             m_dblMax = m_dblMax - 1;
             m_dblMax = m_dblMax / Math.Pow(10, m_iScale);
             m_dblMin = m_dblMax * -1;
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
         }
         
         // initialize variables
@@ -115,8 +115,8 @@ namespace ZenbeRix
                     }
                 }
                 // Get Menu value and label data
-                m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                if (m_dictLableValue.Count > 0)
+                m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                if (m_dictLabelValue.Count > 0)
                 {
                     bSuccess = true;
                 }
@@ -134,7 +134,7 @@ namespace ZenbeRix
                 foreach (string item in m_listBox.Items)
                 {
                     string strValue;
-                    if (m_dictLableValue.TryGetValue(item, out strValue))
+                    if (m_dictLabelValue.TryGetValue(item, out strValue))
                     {
                         string strTemp = string.Format("<{0}>{1}</{0}>", m_strName, strValue);
                         strXML += strTemp;
@@ -222,7 +222,7 @@ namespace ZenbeRix
             m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
             // add menu items to list
-            foreach (KeyValuePair<string, string> item in m_dictLableValue)
+            foreach (KeyValuePair<string, string> item in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(item.Key);
             }
@@ -286,7 +286,7 @@ namespace ZenbeRix
         {
             if ((m_strDefault != null) && (m_strDefault.Length > 0))
             {
-                foreach (KeyValuePair<string, string> item in m_dictLableValue)
+                foreach (KeyValuePair<string, string> item in m_dictLabelValue)
                 {
                     if (item.Value == m_strDefault)
                     {

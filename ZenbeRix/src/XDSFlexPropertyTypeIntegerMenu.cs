@@ -11,7 +11,7 @@ namespace ZenbeRix
 		public int m_iMin;
 		public int m_iMax;
 
-		public Dictionary<string, string> m_dictLableValue;
+		public Dictionary<string, string> m_dictLabelValue;
 
 		public RichTextBox m_labelRT;
 		public ComboBox m_comboBox;
@@ -32,7 +32,7 @@ namespace ZenbeRix
 			m_iMin = Int32.MinValue;
 			m_iMax = Int32.MaxValue;
 
-			m_dictLableValue = new Dictionary<string, string>();
+			m_dictLabelValue = new Dictionary<string, string>();
 		}
 
 		public bool FromXML(
@@ -59,11 +59,11 @@ namespace ZenbeRix
 					}
 				}
 				
-				m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(
+				m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(
 					property_node);
-				if (m_dictLableValue.Count > 0)
+				if (m_dictLabelValue.Count > 0)
 				{
-					foreach (KeyValuePair<string, string> kvp_label_value in m_dictLableValue)
+					foreach (KeyValuePair<string, string> kvp_label_value in m_dictLabelValue)
 					{
 						Int32 ii = 0;
 						if (Int32.TryParse(kvp_label_value.Value, out ii) == false)
@@ -90,7 +90,7 @@ namespace ZenbeRix
 				string strMenuItemLabel = m_comboBox.SelectedItem.ToString();
 
 				string strMenuItemValue;
-				if (m_dictLableValue.TryGetValue(
+				if (m_dictLabelValue.TryGetValue(
 					strMenuItemLabel,
 					out strMenuItemValue) == true)
 				{
@@ -162,7 +162,7 @@ namespace ZenbeRix
 				m_comboBox.Size = new Size(m_iMultiListBoxWidth, 28);
 				m_comboBox.TabIndex = 1;
 
-				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLableValue)
+				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLabelValue)
 				{
 					m_comboBox.Items.Add(kvp_label_value.Key);
 				}
@@ -188,7 +188,7 @@ namespace ZenbeRix
 		{
 			if (m_strDefault != null && m_strDefault.Length > 0)
 			{
-				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLableValue)
+				foreach (KeyValuePair<string, string> kvp_label_value in m_dictLabelValue)
 				{
 					if (kvp_label_value.Value == m_strDefault)
 					{

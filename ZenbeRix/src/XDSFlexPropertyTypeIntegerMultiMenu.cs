@@ -17,7 +17,7 @@ namespace ZenbeRix
 
         // Dictionary to hold menu values.
         // Label - value
-        public Dictionary<string, string> m_dictLableValue;
+        public Dictionary<string, string> m_dictLabelValue;
 
         // Controls
 
@@ -86,10 +86,10 @@ namespace ZenbeRix
 
 
                 // Menu Entries
-                m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                if(m_dictLableValue.Count > 0)
+                m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                if(m_dictLabelValue.Count > 0)
                 {
-                    foreach(KeyValuePair<string, string> labelValue in m_dictLableValue)
+                    foreach(KeyValuePair<string, string> labelValue in m_dictLabelValue)
                     {
                         int iValue = 0;
                         if(Int32.TryParse(labelValue.Value, out iValue) == false)
@@ -117,14 +117,11 @@ namespace ZenbeRix
             // Were any items added to the multi list?
             if (m_listBox.Items.Count > 0)
             {
-                foreach(object OT in m_listBox.Items)
+                foreach(string strItem in m_listBox.Items)
                 {
-                    // Convert to string.
-                    string strOT = OT as string;
-
                     // Convert label to value.
                     string strVal = "";
-                    if (m_dictLableValue.TryGetValue(strOT, out strVal) == true)
+                    if (m_dictLabelValue.TryGetValue(strItem, out strVal) == true)
                     {
                         // String.
                         string strElement = string.Format(
@@ -218,7 +215,7 @@ namespace ZenbeRix
             m_comboBox.TabIndex = 1;
 
             // Fill combobox with menu entries.
-            foreach(KeyValuePair<string, string> labelValue in m_dictLableValue)
+            foreach(KeyValuePair<string, string> labelValue in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(labelValue.Key);
             }
@@ -296,7 +293,7 @@ namespace ZenbeRix
             if (m_strDefault != null && m_strDefault.Length > 0)
             {
                 // Convert value to label.
-                foreach(KeyValuePair<string, string> labelValue in m_dictLableValue)
+                foreach(KeyValuePair<string, string> labelValue in m_dictLabelValue)
                 {
                     if (labelValue.Value == m_strDefault)
                     {

@@ -14,7 +14,7 @@ namespace ZenbeRix
         // variables
         public long m_lMin;
         public long m_lMax;
-        public Dictionary<string, string> m_dictLableValue;
+        public Dictionary<string, string> m_dictLabelValue;
         public RichTextBox m_labelRT;
         public ComboBox m_comboBox;
         public ToolTip m_toolTip;
@@ -30,7 +30,7 @@ namespace ZenbeRix
             m_toolTip = null;
             m_lMin = long.MinValue;
             m_lMax = long.MaxValue;
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
         }
         
         // initialize variables
@@ -59,10 +59,10 @@ namespace ZenbeRix
                     }
                 }
                 // Get Menu value and label data
-                m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                if (m_dictLableValue.Count > 0)
+                m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                if (m_dictLabelValue.Count > 0)
                 {
-                    foreach (KeyValuePair<string, string> item in m_dictLableValue)
+                    foreach (KeyValuePair<string, string> item in m_dictLabelValue)
                     {
                         long lValue = 0;
                         if (!long.TryParse(item.Value, out lValue))
@@ -85,7 +85,7 @@ namespace ZenbeRix
             {
                 string strComboBoxText = m_comboBox.SelectedItem.ToString();
                 string strValue;
-                if (m_dictLableValue.TryGetValue(strComboBoxText, out strValue))
+                if (m_dictLabelValue.TryGetValue(strComboBoxText, out strValue))
                 {
                     strXML = string.Format("<{0}>{1}</{0}>", m_strName, strValue);
                 }
@@ -149,7 +149,7 @@ namespace ZenbeRix
             m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
             // add menu items to list
-            foreach (KeyValuePair<string, string> item in m_dictLableValue)
+            foreach (KeyValuePair<string, string> item in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(item.Key);
             }
@@ -174,7 +174,7 @@ namespace ZenbeRix
         {
             if ((m_strDefault != null) && (m_strDefault.Length > 0))
             {
-                foreach (KeyValuePair<string, string> item in m_dictLableValue)
+                foreach (KeyValuePair<string, string> item in m_dictLabelValue)
                 {
                     if (item.Value == m_strDefault)
                     {

@@ -13,7 +13,7 @@ namespace ZenbeRix
 	{
 		public long m_lMin;
 		public long m_lMax;
-		public Dictionary<string, string> m_dictLableValue;
+		public Dictionary<string, string> m_dictLabelValue;
 		public RichTextBox m_labelRT;
 		public ComboBox m_comboBox;
 		public ListBox m_listBox;
@@ -58,12 +58,12 @@ namespace ZenbeRix
 					}
 				}
 
-				m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML ( property_node );
+				m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML ( property_node );
 
 				//Check that all values are long's
-				if ( m_dictLableValue.Count > 0 )
+				if ( m_dictLabelValue.Count > 0 )
 				{
-					foreach ( KeyValuePair<string, string> item in m_dictLableValue )
+					foreach ( KeyValuePair<string, string> item in m_dictLabelValue )
 					{
 						long lValue = 0;
 						if ( long.TryParse ( item.Value, out lValue ) == false )
@@ -88,7 +88,7 @@ namespace ZenbeRix
 				foreach ( string item in m_listBox.Items )
 				{
 					string strValue = "";
-					if ( m_dictLableValue.TryGetValue ( item, out strValue ) == true )
+					if ( m_dictLabelValue.TryGetValue ( item, out strValue ) == true )
 					{
 						string strXMLelement = string.Format ( "<{0}>{1}</{0}>", m_strName, strValue );
 						strXML += strXMLelement;
@@ -167,7 +167,7 @@ namespace ZenbeRix
 			m_comboBox.Size = new System.Drawing.Size ( m_iMultiListBoxWidth, 28 );
 			m_comboBox.TabIndex = 1;
 
-			foreach ( KeyValuePair<string, string> item in m_dictLableValue )
+			foreach ( KeyValuePair<string, string> item in m_dictLabelValue )
 			{
 				m_comboBox.Items.Add ( item.Key );
 			}
@@ -224,7 +224,7 @@ namespace ZenbeRix
 		{
 			if ( m_strDefault != null && m_strDefault.Length > 0 )
 			{
-				foreach ( var item in m_dictLableValue )
+				foreach ( var item in m_dictLabelValue )
 				{
 					if ( item.Value == m_strDefault )
 					{

@@ -20,7 +20,7 @@ namespace ZenbeRix
         /// Maps the labels shown in the combo box to the values written out; FromXML replaces this
         /// dictionary.
         /// </summary>
-        public Dictionary<string, string> m_dictLableValue; // from DTD
+        public Dictionary<string, string> m_dictLabelValue; // from DTD
 
         // from DTD
         // the DTD didn't include <summary except in the comment section
@@ -52,7 +52,7 @@ namespace ZenbeRix
 
             // from DTD
             m_iSize = 0;
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
         }
 
         public bool FromXML(XmlNode property_node)
@@ -69,8 +69,8 @@ namespace ZenbeRix
                 m_iSize = XDSFlexProperty.SizeOfStringFromXML(property_node);
                 if (m_iSize > 0)
                 {
-                    m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                    if (m_dictLableValue.Count > 0)
+                    m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                    if (m_dictLabelValue.Count > 0)
                     {
                         bFromXML = true;
                     }
@@ -94,7 +94,7 @@ namespace ZenbeRix
                 string strTmp = this.m_comboBox.SelectedItem.ToString();
                 string strValue = "";
 
-                if (m_dictLableValue.TryGetValue(strTmp, out strValue))
+                if (m_dictLabelValue.TryGetValue(strTmp, out strValue))
                 {
                     strXML = string.Format("<{0}>{1}</{0}>",
                     this.m_strName,
@@ -175,7 +175,7 @@ namespace ZenbeRix
 
             // Only labels are added, in the dictionary's enumeration order; the DropDownList style
             // keeps the user from typing any other text.
-            foreach (KeyValuePair<string, string> pair in m_dictLableValue)
+            foreach (KeyValuePair<string, string> pair in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(pair.Key);
             }
@@ -209,7 +209,7 @@ namespace ZenbeRix
             if (m_strDefault != null &&
                 m_strDefault.Length > 0)
             {
-                foreach (KeyValuePair<string, string> pair in m_dictLableValue)
+                foreach (KeyValuePair<string, string> pair in m_dictLabelValue)
                 {
                     if (pair.Value == m_strDefault)
                     {

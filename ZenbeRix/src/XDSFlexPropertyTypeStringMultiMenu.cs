@@ -9,7 +9,7 @@ namespace ZenbeRix
     public class XDSFlexPropertyTypeStringMultiMenu : XDSFlexPropertyTypeBase
     {
         public int m_iSize;
-        public Dictionary<string, string> m_dictLableValue;
+        public Dictionary<string, string> m_dictLabelValue;
         public RichTextBox m_labelRT;
         public ComboBox m_comboBox;
         public ListBox m_listBox;
@@ -30,7 +30,7 @@ namespace ZenbeRix
             m_toolTip = null;
 
             m_iSize = 0;
-            m_dictLableValue = new Dictionary<string, string>();
+            m_dictLabelValue = new Dictionary<string, string>();
         }
         public bool FromXML(XmlNode property_node)
         {
@@ -42,8 +42,8 @@ namespace ZenbeRix
                 if (m_iSize > 0)
                 {
                     // dertermine menu labels
-                    m_dictLableValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
-                    if (m_dictLableValue.Count > 0)
+                    m_dictLabelValue = XDSFlexProperty.MenuLabelsStringsFromXML(property_node);
+                    if (m_dictLabelValue.Count > 0)
                     {
                         bResult = true;
                     }
@@ -63,7 +63,7 @@ namespace ZenbeRix
                 {
                     // get value of selected menu item
                     string strValue;
-                    if (m_dictLableValue.TryGetValue(strItem, out strValue))
+                    if (m_dictLabelValue.TryGetValue(strItem, out strValue))
                     {
                         // add value to xml string
                         string strPart = string.Format("<{0}>{1}</{0}>", m_strName, strValue);
@@ -146,7 +146,7 @@ namespace ZenbeRix
             m_comboBox.Name = "comboBox1";
             m_comboBox.Size = new System.Drawing.Size(m_iMultiListBoxWidth, 28);
             m_comboBox.TabIndex = 1;
-            foreach (KeyValuePair<string, string> pair in m_dictLableValue)
+            foreach (KeyValuePair<string, string> pair in m_dictLabelValue)
             {
                 m_comboBox.Items.Add(pair.Key); // add menu lables
             }
@@ -206,7 +206,7 @@ namespace ZenbeRix
         {
             if (m_strDefault != null && m_strDefault.Length > 0)
             {
-                foreach (KeyValuePair<string, string> pair in m_dictLableValue)
+                foreach (KeyValuePair<string, string> pair in m_dictLabelValue)
                 {
                     if (pair.Value == m_strDefault)
                     {

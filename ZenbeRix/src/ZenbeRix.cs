@@ -207,18 +207,18 @@ namespace ZenbeRix
             byte xorIndex;
             x = mykey.x;
             y = mykey.y;
-            int decimalfornow;
+            int low;
             short counter;
-            int myint;
+            int high;
             for (counter = 0; counter < buffer_len; counter++)
             {
                 x = (byte)((x + 1) % 256);
                 y = (byte)((mykey.state[x] + y) % 256);
                 swap_byte(ref mykey.state[x], ref mykey.state[y]);
                 xorIndex = (byte)((mykey.state[x] + mykey.state[y]) % 256);
-                myint = hex2ascii(inBuff[counter << 1]);
-                decimalfornow = hex2ascii(inBuff[(counter << 1) + 1]);
-                buff[counter] = (char)((myint << 4) | decimalfornow);
+                high = hex2ascii(inBuff[counter << 1]);
+                low = hex2ascii(inBuff[(counter << 1) + 1]);
+                buff[counter] = (char)((high << 4) | low);
                 buff[counter] ^= (char)mykey.state[xorIndex];
             }
             mykey.x = x;
