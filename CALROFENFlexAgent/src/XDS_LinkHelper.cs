@@ -443,7 +443,7 @@ namespace CALROFENFlexAgent
 
                 try
                 {
-                    jobProfile = (RegistryKey)Registry.CurrentUser;
+                    jobProfile = Registry.CurrentUser;
                     jobProfile = jobProfile.OpenSubKey(strProfileRootKey);
                 }
                 catch (Exception rEx)
@@ -522,7 +522,7 @@ namespace CALROFENFlexAgent
                         // main loop
                         for (int nFile = 1; nFile < theFiles.GetLength(0); nFile++) // Must start at 1 to skip first line - the profile registry key
                         {
-                            string strTheFile = theFiles[nFile].ToString();
+                            string strTheFile = theFiles[nFile];
 
                             DateTime dtSend = DateTime.Now;
 

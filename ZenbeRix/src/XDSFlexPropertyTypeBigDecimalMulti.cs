@@ -133,8 +133,7 @@ namespace ZenbeRix
 			m_labelRT.TabIndex = 0;
 			if ( m_bRequired == true )
 			{
-				Font defaultFont = Control.DefaultFont;
-				m_labelRT.Font = new Font ( defaultFont, FontStyle.Bold );
+				m_labelRT.Font = new Font ( Control.DefaultFont, FontStyle.Bold );
 			}
 			m_labelRT.SelectionColor = Color.Black;
 			m_labelRT.AppendText ( m_strLabel );

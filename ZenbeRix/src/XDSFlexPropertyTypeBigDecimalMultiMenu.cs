@@ -207,8 +207,7 @@ namespace ZenbeRix
             // must use this way, bold label, red * if required
             if (this.m_bRequired)
             {
-                Font fTmp = Control.DefaultFont;
-                this.m_labelRT.Font = new Font(fTmp, FontStyle.Bold);
+                this.m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
 
             // The colour is set before each AppendText because it applies to text appended after
@@ -304,8 +303,7 @@ namespace ZenbeRix
             m_toolTip.InitialDelay = 1000;
             m_toolTip.ReshowDelay = 500;
             m_toolTip.ShowAlways = true;
-            string strToolTip = string.Format("Type: Big Decimal Menu Multi");
-            m_toolTip.SetToolTip(this.m_comboBox, strToolTip);
+            m_toolTip.SetToolTip(this.m_comboBox, "Type: Big Decimal Menu Multi");
         }
 
         /// <summary>

@@ -59,9 +59,7 @@ namespace ZenbeRix
 			m_labelRT.TabIndex = 0;
 			if(m_bRequired)
 			{
-				Font		fontDefault;
-				fontDefault = Control.DefaultFont;
-				m_labelRT.Font = new Font(fontDefault, FontStyle.Bold);
+				m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
 			}
 			m_labelRT.SelectionColor = Color.Black;
 			m_labelRT.AppendText(m_strLabel);
@@ -85,8 +83,7 @@ namespace ZenbeRix
 			m_toolTip.InitialDelay = 1000;
 			m_toolTip.ReshowDelay = 500;
 			m_toolTip.ShowAlways = true;
-			string		strToolTip = String.Format("Type: Boolean");
-			m_toolTip.SetToolTip(m_checkBox, strToolTip);
+			m_toolTip.SetToolTip(m_checkBox, "Type: Boolean");
 		}
 
 		public void SetDefault()

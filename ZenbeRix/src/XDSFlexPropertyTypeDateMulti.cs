@@ -104,9 +104,7 @@ namespace ZenbeRix
 			m_labelRT.TabIndex = 0;
 			if(m_bRequired)
 			{
-				Font		fontDefault;
-				fontDefault = Control.DefaultFont;
-				m_labelRT.Font = new Font(fontDefault, FontStyle.Bold);
+				m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
 			}
 			m_labelRT.SelectionColor = Color.Black;
 			m_labelRT.AppendText(m_strLabel);
@@ -166,8 +164,7 @@ namespace ZenbeRix
 			m_toolTip.InitialDelay = 1000;
 			m_toolTip.ReshowDelay = 500;
 			m_toolTip.ShowAlways = true;
-			string		strToolTip = String.Format("Type: Date Multi");
-			m_toolTip.SetToolTip(m_dateTimePicker, strToolTip);
+			m_toolTip.SetToolTip(m_dateTimePicker, "Type: Date Multi");
 		}
 
 		public void SetDefault()

@@ -121,8 +121,7 @@ namespace ZenbeRix
             m_labelRT.TabIndex = 0;
             if (m_bRequired)
             {
-                Font defaultFont = Control.DefaultFont;
-                m_labelRT.Font = new Font(defaultFont, FontStyle.Bold);
+                m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
             m_labelRT.SelectionColor = Color.Black;
             m_labelRT.AppendText(m_strLabel);
@@ -196,8 +195,7 @@ namespace ZenbeRix
             m_toolTip.InitialDelay = 1000;
             m_toolTip.ReshowDelay = 500;
             m_toolTip.ShowAlways = true;
-            String strToolTip1 = String.Format("Type: Date Menu Multi");
-            m_toolTip.SetToolTip(m_comboBox, strToolTip1);
+            m_toolTip.SetToolTip(m_comboBox, "Type: Date Menu Multi");
         }
 
         public void SetDefault()

@@ -82,8 +82,7 @@ namespace ZenbeRix
 
             if (m_bRequired)
             {
-                Font defaultFont = Control.DefaultFont;
-                m_labelRT.Font = new Font(defaultFont, FontStyle.Bold);
+                m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
             m_labelRT.SelectionColor = Color.Black;
             m_labelRT.AppendText(m_strLabel);
@@ -116,8 +115,7 @@ namespace ZenbeRix
             m_toolTip.InitialDelay = 1000;
             m_toolTip.ReshowDelay = 500;
             m_toolTip.ShowAlways = true;
-            String strToolTip1 = String.Format("Type: DateTime");
-            m_toolTip.SetToolTip(m_dateTimePicker, strToolTip1);
+            m_toolTip.SetToolTip(m_dateTimePicker, "Type: DateTime");
         }
 
         public void SetDefault()

@@ -133,8 +133,7 @@ namespace ZenbeRix
 				m_labelRT.TabIndex = 0;
 				if (m_bRequired == true)
 				{
-					Font fontOriginal = Control.DefaultFont;
-					m_labelRT.Font = new Font(fontOriginal, FontStyle.Bold);
+					m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
 				}
 
 				m_labelRT.SelectionColor = Color.Black;

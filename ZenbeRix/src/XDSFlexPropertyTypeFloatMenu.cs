@@ -248,8 +248,7 @@ namespace ZenbeRix
             m_toolTip.ShowAlways = true;
 
             // Set up the ToolTip text for the combo box.
-            string strDisplayType = string.Format("Type: Float Menu");
-            m_toolTip.SetToolTip(m_comboBox, strDisplayType);
+            m_toolTip.SetToolTip(m_comboBox, "Type: Float Menu");
         }
 
 

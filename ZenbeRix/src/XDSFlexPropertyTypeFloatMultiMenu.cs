@@ -201,8 +201,7 @@ namespace ZenbeRix
             // bold label if required
             if (m_bRequired)
             {
-                Font f = System.Windows.Forms.Control.DefaultFont;
-                m_labelRT.Font = new Font(f, FontStyle.Bold);
+                m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
             // Display name in rich text box
             m_labelRT.SelectionColor = System.Drawing.Color.Black;
@@ -278,8 +277,7 @@ namespace ZenbeRix
             m_toolTip.InitialDelay = 1000;
             m_toolTip.ReshowDelay = 500;
             m_toolTip.ShowAlways = true;
-            string strToolTip = string.Format("Type: Float Menu Multi");
-            m_toolTip.SetToolTip(m_comboBox, strToolTip);
+            m_toolTip.SetToolTip(m_comboBox, "Type: Float Menu Multi");
         }
         // set to default value
         public void SetDefault()

@@ -283,8 +283,7 @@ namespace ZenbeRix
             m_toolTip.ShowAlways = true;
 
             // Set up the ToolTip text for the combo box.
-            string strDisplayType = string.Format("Type: Integer Menu Multi");
-            m_toolTip.SetToolTip(m_comboBox, strDisplayType);
+            m_toolTip.SetToolTip(m_comboBox, "Type: Integer Menu Multi");
         }
 
 

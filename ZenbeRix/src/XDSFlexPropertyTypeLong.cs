@@ -108,8 +108,7 @@ namespace ZenbeRix
             // bold label if required
             if (m_bRequired)
             {
-                Font f = System.Windows.Forms.Control.DefaultFont;
-                m_labelRT.Font = new Font(f, FontStyle.Bold);
+                m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
             // Display name in rich text box
             m_labelRT.SelectionColor = System.Drawing.Color.Black;

@@ -165,8 +165,7 @@ namespace ZenbeRix
             // must use this way, bold label, red * if required
             if (this.m_bRequired)
             {
-                Font fTmp = Control.DefaultFont;
-                this.m_labelRT.Font = new Font(fTmp, FontStyle.Bold);
+                this.m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
 
             this.m_labelRT.SelectionColor = Color.Black;

@@ -150,8 +150,7 @@ namespace ZenbeRix
             // must use this way, bold label, red * if required
             if (this.m_bRequired)
             {
-                Font fTmp = Control.DefaultFont;
-                this.m_labelRT.Font = new Font(fTmp, FontStyle.Bold);
+                this.m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
 
             this.m_labelRT.SelectionColor = Color.Black;
@@ -195,8 +194,7 @@ namespace ZenbeRix
             m_toolTip.InitialDelay = 1000;
             m_toolTip.ReshowDelay = 500;
             m_toolTip.ShowAlways = true;
-            string strToolTip = string.Format("Type: String Menu");
-            m_toolTip.SetToolTip(this.m_comboBox, strToolTip);
+            m_toolTip.SetToolTip(this.m_comboBox, "Type: String Menu");
         }
 
         /// <summary>

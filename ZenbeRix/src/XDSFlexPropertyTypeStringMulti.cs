@@ -178,8 +178,7 @@ namespace ZenbeRix
             // must use this way, bold label, red * if required
             if (this.m_bRequired)
             {
-                Font fTmp = Control.DefaultFont;
-                this.m_labelRT.Font = new Font(fTmp, FontStyle.Bold);
+                this.m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
 
             // The colour is set before each AppendText so that the label text is black and the

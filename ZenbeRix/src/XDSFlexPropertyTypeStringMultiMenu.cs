@@ -128,8 +128,7 @@ namespace ZenbeRix
             m_labelRT.TabIndex = 0;
             if (m_bRequired == true)
             {
-                Font font = new Font(Control.DefaultFont, FontStyle.Bold);
-                m_labelRT.Font = font;
+                m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
             m_labelRT.SelectionColor = System.Drawing.Color.Black;
             m_labelRT.AppendText(m_strLabel);
@@ -198,8 +197,7 @@ namespace ZenbeRix
             m_toolTip.ReshowDelay = 500;
             m_toolTip.ShowAlways = true;
 
-            string strTip = string.Format("Type: String Menu Multi");
-            m_toolTip.SetToolTip(m_comboBox, strTip);
+            m_toolTip.SetToolTip(m_comboBox, "Type: String Menu Multi");
         }
 
         public void SetDefault()

@@ -84,8 +84,7 @@ namespace ZenbeRix
             m_labelRT.TabIndex = 0;
             if (m_bRequired == true)
             {
-                Font font = new Font(Control.DefaultFont, FontStyle.Bold);
-                m_labelRT.Font = font;
+                m_labelRT.Font = new Font(Control.DefaultFont, FontStyle.Bold);
             }
             m_labelRT.SelectionColor = System.Drawing.Color.Black;
             m_labelRT.AppendText(m_strLabel);

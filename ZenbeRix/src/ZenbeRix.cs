@@ -231,13 +231,11 @@ namespace ZenbeRix
         }
         public String Decrypt(String strSecret)
         {
-            String tmp = "";
-            String tmp2 = strSecret;
-            tmp = tmp2;
+            String tmp = strSecret;
             if (this.Salt.Length > 0)
             {
                 this.prepare_key(this.Salt, ref this.mysaltkey);
-                tmp = this.decrypt(tmp2.Length / 2, tmp2, ref this.mysaltkey);
+                tmp = this.decrypt(strSecret.Length / 2, strSecret, ref this.mysaltkey);
             }
             this.prepare_key(thehash, ref this.mykey);
             tmp = this.decrypt(tmp.Length / 2, tmp, ref this.mykey);
@@ -247,8 +245,7 @@ namespace ZenbeRix
         public String Encrypt(String strSecret)
         {
             this.prepare_key(thehash, ref this.mykey);
-            String tmp = this.encrypt(strSecret.Length, strSecret, ref this.mykey);
-            return tmp;
+            return this.encrypt(strSecret.Length, strSecret, ref this.mykey);
         }
     }
     /// <summary>
@@ -468,8 +465,7 @@ namespace ZenbeRix
 
         public void SetSMTPPassword(String value)
         {
-            String tmp = cp.Encrypt(value);
-            rKey.SetValue(kEPass, tmp);
+            rKey.SetValue(kEPass, cp.Encrypt(value));
         }
 
         public void SetSMTPUser(String value)
@@ -614,8 +610,7 @@ namespace ZenbeRix
                 {
                     using (System.IO.StreamWriter sw = new System.IO.StreamWriter(appFolder + "\\.sig"))
                     {
-                        String tmp = String.Format("{0}", appID);
-                        sw.WriteLine(tmp);
+                        sw.WriteLine(appID);
                     }
                 }
                 catch (Exception e)
