@@ -64,16 +64,16 @@ namespace ZenbeRix
                     {
                         // Determine number of decmial places
                         int iDecimals = 0;
-                        bool bFlag = false;
+                        bool bGotDecimal = false;
                         for (int i = 0; i < strMin.Length; i++)
                         {
-                            if (bFlag)
+                            if (bGotDecimal)
                             {
                                 iDecimals++;
                             }
                             if (strMin[i] == '.')
                             {
-                                bFlag = true;
+                                bGotDecimal = true;
                             }
                         }
 
@@ -91,16 +91,16 @@ namespace ZenbeRix
                     {
                         // Determine number of decimal places
                         int iDecimals = 0;
-                        bool bFlag = false;
+                        bool bGotDecimal = false;
                         for (int i = 0; i < strMax.Length; i++)
                         {
-                            if (bFlag)
+                            if (bGotDecimal)
                             {
                                 iDecimals++;
                             }
                             if (strMax[i] == '.')
                             {
-                                bFlag = true;
+                                bGotDecimal = true;
                             }
                         }
 

@@ -911,9 +911,9 @@ namespace ZenbeRix
 
             if (which >= 0 && which < this.logFiles.Length)
             {
-                string s = this.logFiles[which];
-                string g = s.Substring(s.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-                return g.Remove(g.LastIndexOf("."));
+                string logFile = this.logFiles[which];
+                string logFileName = logFile.Substring(logFile.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+                return logFileName.Remove(logFileName.LastIndexOf("."));
             }
 
             this.SetLastErrorString("Index out of range.");
